@@ -1,0 +1,6 @@
+namespace com.velvovik.solitaire.data {
+	public enum SUIT_COLOR {
+		BLACK,
+		RED
+	}
+}
