@@ -1,0 +1,12 @@
+// Stand-in for the BestHTTP library's HTTPResponse (not rebuilt): the status and the body of a finished request.
+namespace BestHTTP {
+	public class HTTPResponse {
+		public int StatusCode { get; private set; }
+		public byte[] Data { get; private set; }
+
+		internal HTTPResponse( int statusCode, byte[] data ) {
+			StatusCode = statusCode;
+			Data = data;
+		}
+	}
+}
