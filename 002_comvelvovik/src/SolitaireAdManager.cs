@@ -119,6 +119,17 @@ public class SolitaireAdManager
 			reward4XUnit = "TABLET_REWARD_4X_AD_UNIT_ID";
 		}
 
+		MoPubManager.onAdLoadedEvent += onAdLoadedEvent;
+		MoPubManager.onAdFailedEvent += onAdFailedEvent;
+		MoPubManager.onInterstitialLoadedEvent += onInterstitialLoaded;
+		MoPubManager.onInterstitialExpiredEvent += onInterstitialExpiredEvent;
+		MoPubManager.onInterstitialFailedEvent += onInterstitialFailedEvent;
+		MoPubManager.onInterstitialDismissedEvent += onInterstitialDismissedEvent;
+		MoPubManager.onRewardedVideoLoadedEvent += videoRewardLoaded;
+		MoPubManager.onRewardedVideoFailedEvent += videoRewardFailed;
+		MoPubManager.onRewardedVideoReceivedRewardEvent += onRewardedVideoReceivedRewardEvent;
+		MoPubManager.onRewardedVideoClosedEvent += onRewardedVideoClosedEvent;
+
 		// The plugin load calls below must run before any request or show call on the same ad
 		// units.
 		MoPub.initializeRewardedVideo ();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Facebook.Unity;
-using SoomlaTracebackIntegration;
 using System.Collections;
 using System.Collections.Generic;
 using System.Timers;
@@ -1973,7 +1972,7 @@ namespace com.velvovik.solitaire
 					else
 					{
 						int score = gameData.points - gameData.startScore;
-						coins = (int)Mathf.Max(Mathf.Ceil ((score - CoinRewardsConfig.vegasBase )/ CoinRewardsConfig.vegasDivide), 0);
+						coins = (int)Mathf.Max(Mathf.Ceil ((float)(score - CoinRewardsConfig.vegasBase )/ (float)CoinRewardsConfig.vegasDivide), 0);
 						coins = CoinRewardsConfig.vegasReward * coins;
 					}
 				}

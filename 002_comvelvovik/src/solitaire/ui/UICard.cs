@@ -151,7 +151,7 @@ namespace com.velvovik.solitaire.ui
 					if (card.visible && !(draggedCard != null))
 					{
 						// On a pile laid out DOWN only the last card in the list may be picked up.
-						if (owner.direction == Direction.DOWN && owner.uiCards[owner.uiCards.Count - 1] != this)
+						if (owner.direction == DISPLAY_DIRECTION.DOWN && owner.uiCards[owner.uiCards.Count - 1] != this)
 						{
 							return;
 						}
@@ -254,7 +254,7 @@ namespace com.velvovik.solitaire.ui
 			{
 				return;
 			}
-			else if (owner.direction == Direction.DOWN && owner.uiCards[owner.uiCards.Count - 1] != this)
+			else if (owner.direction == DISPLAY_DIRECTION.DOWN && owner.uiCards[owner.uiCards.Count - 1] != this)
 			{
 				return;
 			}

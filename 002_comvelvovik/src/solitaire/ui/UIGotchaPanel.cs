@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using GS.Data;
 using com.velvovik.solitaire.data.theme;
 using gs.data;
 using GameAnalyticsSDK;

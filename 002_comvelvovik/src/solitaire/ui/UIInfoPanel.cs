@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using GS.Data;
+using com.velvovik.soliatire;
 using System.Collections.Generic;
 using System.IO;
 using gs.data;

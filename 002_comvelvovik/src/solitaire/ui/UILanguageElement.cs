@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
+using com.velvovik.solitaire.utils;
 
 namespace com.velvovik.solitaire.ui {
 	/// <summary>

@@ -3,7 +3,6 @@ using gs.data;
 using gs.signals;
 using gs.api;
 using UnityEngine.UI;
-using com.velvovik.solitaire.stacks;
 using com.velvovik.solitaire.data.state;
 using com.velvovik.soliatire;
 using com.velvovik.solitaire.data;

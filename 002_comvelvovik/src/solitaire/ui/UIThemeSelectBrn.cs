@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using com.velvovik.solitaire;
-using com.velvovik.solitaire.managers;
 using com.velvovik.solitaire.data.theme;
 using com.velvovik.solitaire.data;
 using com.velvovik.solitaire.data.state;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using com.velvovik.solitaire;
-using com.velvovik.solitaire.prefs;
 using com.velvovik.solitaire.utils;
 using GameAnalyticsSDK;
 

@@ -192,7 +192,7 @@ namespace com.velvovik.solitaire.ui
 			// Leaving the third first-screen step is what starts the offer presentation.
 			_dictSteps.TryGetValue(FIRST_SCREEN_3, out step);
 
-			if(_activeStep == step)
+			if(step != null && _activeStep == step)
 			{
 				//start the offer window presentation first time
                 PlayerPrefs.SetInt("ReadyToPresentOffer", 1);

@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SoomlaTraceback;
 using com.velvovik.solitaire;
 using com.velvovik.solitaire.data;
-using com.velvovik.solitaire.audio;
-using com.velvovik.solitaire.managers;
 using GameAnalyticsSDK;
 
 namespace com.velvovik.solitaire.ui
