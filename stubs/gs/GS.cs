@@ -6,14 +6,14 @@ using gs.debug;
 
 namespace gs {
 	public static class GS {
-		// The client, once Init has completed; null before.
+		// The client, from Init on; null before.
 		public static Client Api { get; private set; }
 
-		// Completes on the next frame of the player loop, as after a network round trip.
+		// The client exists at once; Init completes on the next frame of the player loop, as after a network round trip.
 		public static void Init( Dictionary<string, object> descriptor, Action onComplete ) {
+			var client = new ConcreteAPI( descriptor );
+			Api = client;
 			UnityEngine.Host.NextFrame( () => {
-				var client = new ConcreteAPI( descriptor );
-				Api = client;
 				// The server is this stand-in, so it is reachable; reported once the game has subscribed.
 				UnityEngine.Host.NextFrame( client.CheckConnection );
 				if( onComplete != null )
