@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using com.velvovik.solitaire;
+using com.velvovik.solitaire.data.state;
+using com.velvovik.solitaire.ui;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior( DisableTestParallelization = true )]
+
+namespace Solitaire.Tests {
+	// One started game per test run (SolitaireClient initialises once per process): every test
+	// class in the "game" collection shares it and sets its own case up through the game's calls.
+	[CollectionDefinition( "game" )]
+	public class GameCollection : ICollectionFixture<GameFixture> {}
+
+	public class GameFixture {
+		public readonly string dataPath = Path.Combine( Path.GetTempPath(), "solitaire-tests-" + Guid.NewGuid().ToString( "N" ) );
+
+		// What the first start showed, before any test played: read by the start and tutorial tests.
+		public readonly bool loadingShownAtStart;
+		public readonly bool loadingShownAfterDeal;
+		public readonly string themeAfterStart;
+		public readonly int[] pileCounts = new int[7];
+		public readonly int[] pileFaceUp = new int[7];
+		public readonly bool[] pileTopUp = new bool[7];
+		public readonly int stockAfterDeal;
+		public readonly List<string> tutorialTexts = new List<string>();
+
+		public GameFixture() {
+			Scene.Build( dataPath );
+			loadingShownAtStart = Scene.game.loading.activeSelf;
+			Game.Settle();
+			loadingShownAfterDeal = Scene.game.loading.activeSelf;
+			themeAfterStart = ThemeLoader.instance.curTheme.name;
+			for( int i = 0; i < 7; i++ ) {
+				List<UICard> cards = Scene.board.tableauCards[i].uiCards;
+				pileCounts[i] = cards.Count;
+				pileFaceUp[i] = cards.FindAll( c => c.card.visible ).Count;
+				pileTopUp[i] = cards.Count > 0 && cards[cards.Count - 1].card.visible;
+			}
+			stockAfterDeal = Scene.game.gameData.deck.getSize();
+			// The first-screen tutorial steps, clicked through as a player would.
+			while( Scene.tutorial.gameObject.activeSelf && tutorialTexts.Count < 10 ) {
+				tutorialTexts.Add( Scene.tutorial.bubbleText.text );
+				Scene.tutorial.OnClick();
+				Game.Step();
+			}
+			Game.CloseAll();
+		}
+	}
+
+	// Drives the shared game as the host would.
+	public static class Game {
+		public static MainGame main { get { return Scene.game; } }
+		public static UIGameBoard board { get { return Scene.board; } }
+
+		public static void Step( int frames = 1 ) {
+			Host.Step( frames );
+		}
+
+		// Runs the loop until the deal and card moves are done and their tweens have settled.
+		public static void Settle() {
+			Assert.True( Host.RunUntil( () => !main.gameData.isDealing && UICard.canClick, 60f ), "the game did not settle" );
+			Host.RunFor( 1.5f );
+		}
+
+		// Closes what a test may have left open, so the next one starts on the plain board.
+		public static void CloseAll() {
+			if( board.removeAdsPanel.panel.activeSelf ) {
+				board.removeAdsPanel.Close();
+			}
+			Step( 2 );
+		}
+
+		// Deals a known deck in standard scoring with the given draw.
+		public static void Deal( string deck, int draw = 1 ) {
+			SolitairePrefs.cardsTurned = draw;
+			SolitairePrefs.scoringMode = SCORING.STANDARD;
+			main.newGame( deck, true );
+			Settle();
+		}
+	}
+}
