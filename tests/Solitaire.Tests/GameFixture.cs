@@ -32,7 +32,7 @@ namespace Solitaire.Tests {
 		public GameFixture() {
 			Scene.Build( dataPath );
 			loadingShownAtStart = Scene.game.loading.activeSelf;
-			Game.Settle();
+			Game.WaitDeal();
 			loadingShownAfterDeal = Scene.game.loading.activeSelf;
 			themeAfterStart = ThemeLoader.instance.curTheme.name;
 			for( int i = 0; i < 7; i++ ) {
@@ -75,12 +75,52 @@ namespace Solitaire.Tests {
 			Step( 2 );
 		}
 
-		// Deals a known deck in standard scoring with the given draw.
+		// A deck won by play alone: the stock holds the aces to sixes, suit by suit, and each
+		// tableau pile holds higher cards of one or two suits, the lowest on top.
+		public const string easyWin =
+			"7h8c9dKdKcKhKs" + "7c8dQdQcQhQs" + "7dJdJcJhJs" + "TdTcThTs" + "9c9h9s" + "8h8s" + "7s" +
+			"As2s3s4s5s6s" + "Ah2h3h4h5h6h" + "Ac2c3c4c5c6c" + "Ad2d3d4d5d6d";
+
+		// Deals a known deck in standard scoring with the given draw, and waits for the deal
+		// (which follows an interstitial's close when one shows first).
 		public static void Deal( string deck, int draw = 1 ) {
 			SolitairePrefs.cardsTurned = draw;
 			SolitairePrefs.scoringMode = SCORING.STANDARD;
 			main.newGame( deck, true );
+			WaitDeal();
+		}
+
+		public static void WaitDeal() {
+			Assert.True( Host.RunUntil( () => board.tableauCards[6].uiCards.Count == 7 && !main.gameData.isDealing, 60f ), "no deal" );
 			Settle();
+		}
+
+		// Taps the top card of the given pile, as the player does.
+		public static void Tap( UICardCollection pile ) {
+			pile.uiCards[pile.uiCards.Count - 1].OnClicked();
+			Settle();
+		}
+
+		// Plays easyWin in draw 1 up to its last card: every stock card goes home from the
+		// waste, then the tableau's cards, leaving the king of spades.
+		public static void PlayEasyWinToLastCard() {
+			for( int i = 0; i < 24; i++ ) {
+				board.uiDeck.OnClicked();
+				Settle();
+				Tap( board.wasteCards );
+			}
+			UICardCollection[] piles = board.tableauCards;
+			while( true ) {
+				int left = 0;
+				foreach( UICardCollection pile in piles ) {
+					left += pile.uiCards.Count;
+				}
+				if( left == 1 ) {
+					break;
+				}
+				UICardCollection next = System.Array.Find( piles, p => p.uiCards.Count > 0 && ( p != piles[6] || p.uiCards.Count > 1 ) );
+				Tap( next );
+			}
 		}
 	}
 }
