@@ -128,7 +128,12 @@ namespace Example
 			} else if( typeof( Selectable ).IsAssignableFrom( type ) ) {
 				go.AddComponent<Image>();
 			}
-			return Comp( go, type );
+			Component c = Comp( go, type );
+			// A sound source holds its clip as the inspector sets it: a one-second blank one.
+			if( c is AudioSource ) {
+				( (AudioSource)c ).clip = AudioClip.Create( name, 44100, 1, 44100, false );
+			}
+			return c;
 		}
 
 		static T Comp<T>( GameObject go ) where T : Component
@@ -174,7 +179,8 @@ namespace Example
 			for( int i = 0; i < 7; i++ ) {
 				float x = -273f + 91f * i;
 				board.tableauCards[i] = Add<UICardCollection>( b, "Tableau" + i );
-				board.tableauCards[i].columnId = i;
+				// Column ids count from 1: a saved undo step finds its pile by id - 1.
+				board.tableauCards[i].columnId = i + 1;
 				board.tableauCards[i].transform.localPosition = new Vector3( x, 250f, 0f );
 				board.baseTableauCards[i] = Child( b, "BaseTableau" + i, x, 250f );
 				board.landscapeLeftTableauCards[i] = Child( b, "LandscapeLeftTableau" + i, -210f + 70f * i, 100f );
@@ -187,6 +193,7 @@ namespace Example
 			board.landscapeRightFoundationCards = new GameObject[4];
 			for( int i = 0; i < 4; i++ ) {
 				board.foundationCards[i] = Add<UICardCollection>( b, "Foundation" + i );
+				board.foundationCards[i].columnId = i + 1;
 				board.leftfoundationCards[i] = Child( b, "LeftFoundation" + i, 0f + 91f * i, 420f );
 				board.rightfoundationCards[i] = Child( b, "RightFoundation" + i, -273f + 91f * i, 420f );
 				board.landscapeLeftFoundationCards[i] = Child( b, "LandscapeLeftFoundation" + i, 0f, 200f - 140f * i );

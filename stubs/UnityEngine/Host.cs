@@ -39,8 +39,9 @@ namespace UnityEngine {
 						send( b, "Start" );
 					}
 				}
-				foreach( MonoBehaviour b in list ) {
-					if( b.enabledState && b.started ) {
+				// One enabled during this frame's Updates gets its first Update in the next frame.
+				foreach( MonoBehaviour b in Array.FindAll( list, m => m.enabledState && m.started ) ) {
+					if( b.enabledState ) {
 						send( b, "Update" );
 					}
 				}

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.WWW (engine not rebuilt): a GET through System.Net.Http in the background, yieldable in a coroutine.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
@@ -12,7 +13,11 @@ namespace UnityEngine {
 		volatile string m_error;
 		byte[] m_bytes = new byte[0];
 
+		// Each URL asked for, oldest first.
+		public static readonly List<string> requestedUrls = new List<string>();
+
 		public WWW( string url ) {
+			requestedUrls.Add( url );
 			fetch( url );
 		}
 

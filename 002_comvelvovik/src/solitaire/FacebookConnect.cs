@@ -175,7 +175,6 @@ namespace com.velvovik.solitaire {
 
         coinBonusGiven = true;
 
-        UserState.coins += CoinRewardsConfig.facebookConnectBonus;
         MainGame.instance.gameBoard.showCoinGain(CoinRewardsConfig.facebookConnectBonus);
 
         var data = new Dictionary<string,object>();

@@ -1528,6 +1528,9 @@ namespace com.velvovik.solitaire
 
 			gameBoard.uiDeck.gameObject.SetActive (true);
 
+			// newGame asked for hints before the deal laid any card
+			getHints ();
+
             if(!this.gameBoard.profilePanel.isActiveAndEnabled && !this.gameBoard.settingsPanel.isActiveAndEnabled)
             {
                 UITutorialManager.instance.showStep("FIRST_SCREEN_1");
@@ -2706,9 +2709,7 @@ namespace com.velvovik.solitaire
 			} 
 			else 
 			{
-				// Random.Range with int arguments excludes the upper bound, so the index falls in
-				// 0..themes.Count - 2.
-				int index = UnityEngine.Random.Range (0, themes.Count - 1);
+				int index = UnityEngine.Random.Range (0, themes.Count);
 
 				switch (themes[index]) 
 				{

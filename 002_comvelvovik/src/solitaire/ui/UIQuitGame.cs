@@ -69,6 +69,11 @@ namespace com.velvovik.solitaire.ui {
 				// The first retry of the day, or any retry for players with ads off, starts the
 				// same deck directly. Later retries go through a video ad.
 				if (DailyChallengeState.playedToday == 0 || !UserState.showAds) {
+					GameData data = GameData.instance;
+					if (data.isThemeChallengeGame) {
+						MainGame.instance.newGame (data.themeChallengeDeck, false, data.themeChallengeType, true, data.themeChallengeTheme, data.themeChallengeID);
+						return;
+					}
 					MainGame.instance.newGame (DailyChallengeState.deck, false, DailyChallengeState.type, false, -1, -1);
 					return;
 				}
