@@ -101,6 +101,12 @@ namespace Solitaire.Tests {
 			Settle();
 		}
 
+		// Plays easyWin in draw 1 to its end: the last tap wins the game.
+		public static void PlayEasyWin() {
+			PlayEasyWinToLastCard();
+			Tap( board.tableauCards[6] );
+		}
+
 		// Plays easyWin in draw 1 up to its last card: every stock card goes home from the
 		// waste, then the tableau's cards, leaving the king of spades.
 		public static void PlayEasyWinToLastCard() {

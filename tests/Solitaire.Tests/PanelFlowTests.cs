@@ -47,8 +47,7 @@ namespace Solitaire.Tests {
 		// Wins easyWin and runs the results sequence until its close button shows.
 		static void win() {
 			Game.Deal( Game.easyWin );
-			Game.PlayEasyWinToLastCard();
-			Game.Tap( board.tableauCards[6] );
+			Game.PlayEasyWin();
 			main.skipWinAnim();
 			Assert.True( Host.RunUntil( () => board.winningPanel.closeBtn.gameObject.activeInHierarchy || board.winningPanel.closeWideBtn.gameObject.activeInHierarchy, 30f ), "no close button" );
 			Host.RunFor( 1f );

@@ -45,8 +45,7 @@ namespace Solitaire.Tests {
 		// Wins easyWin in draw 1 and skips the win animation to the winning panel.
 		static void winEasyGame() {
 			Game.Deal( Game.easyWin );
-			Game.PlayEasyWinToLastCard();
-			Game.Tap( board.tableauCards[6] );
+			Game.PlayEasyWin();
 			Assert.False( data.isPlaying );
 			Game.main.skipWinAnim();
 			Assert.True( Host.RunUntil( () => board.winningPanel.gameObject.activeSelf, 10f ), "no winning panel" );

@@ -63,8 +63,7 @@ namespace Solitaire.Tests {
 		// Deals the easy deck in draw 1 and wins it, up to the results panel's buttons.
 		static void win() {
 			Game.Deal( Game.easyWin, 1 );
-			Game.PlayEasyWinToLastCard();
-			Game.Tap( Game.board.tableauCards[6] );
+			Game.PlayEasyWin();
 			Game.main.skipWinAnim();
 			Host.RunFor( 6f );
 			Assert.True( Game.board.winningPanel.gameObject.activeSelf );

@@ -111,8 +111,7 @@ namespace Solitaire.Tests {
 
 		// Plays the dealt easyWin to its win; the win animation then runs.
 		static void win() {
-			Game.PlayEasyWinToLastCard();
-			Game.Tap( board.tableauCards[6] );
+			Game.PlayEasyWin();
 			Assert.True( main.gameData.wonLastGame );
 		}
 
