@@ -111,6 +111,21 @@ namespace Solitaire.Tests {
 			Assert.Equal( 21, data.deck.getSize() );
 			Assert.Equal( 3, board.wasteCards.uiCards.Count );
 
+			// Draw 1 answered No keeps draw 3, for the next new game too.
+			board.bottomPanel.showSettings();
+			Game.Step();
+			click( settings.draw1Cards, settings.On1Cards );
+			shown( board.yesNoPanel );
+			board.yesNoPanel.OnNo();
+			Game.Step();
+			Assert.True( settings.draw3Cards.isOn && !settings.draw1Cards.isOn );
+			Assert.Equal( 3, SolitairePrefs.cardsTurned );
+			settings.OnClose();
+			board.showNewGame( true );
+			board.newGamePanel.OnNewGame();
+			Game.WaitDeal();
+			Assert.Equal( 3, data.currentCardTurn );
+
 			// Back to draw 1 the same way.
 			board.bottomPanel.showSettings();
 			Game.Step();

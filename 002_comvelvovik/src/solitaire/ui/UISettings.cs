@@ -499,9 +499,9 @@ namespace com.velvovik.solitaire.ui
 
 			if (!setUp)
 			{
-				// If draw 3 is still on here, the click turned draw 1 off. The 1-card prompt is
-				// then shown, and its cancel path puts the toggles back to draw 3.
-				if (draw3Cards.isOn) // draw3: This occurs when clicking draw1 radio button
+				// Mirrors On3Cards. The prompt shown matches the draw count now in effect, and its
+				// cancel path reverts to the other one.
+				if (draw1Cards.isOn) // This occurs when clicking draw1 radio button
 					ConfirmChange1Card();
 				else ConfirmChange3Card(); // This occurs when clicking draw3 radio button
 			}
