@@ -270,7 +270,11 @@ namespace Solitaire.Tests {
 		public void GooglePlaySignsInAndOutAndAWinReportsItsScore() {
 			UISettings settings = Game.board.settingsPanel;
 			keepPrefs( () => {
+				// The start signed the player in; the button signs out, then in again.
 				Game.board.showSettingsPanel( true );
+				Assert.True( Social.localUser.authenticated );
+				Assert.True( settings.gameCenterAchievement.activeSelf );
+				settings.OnGameCenter();
 				Assert.False( Social.localUser.authenticated );
 				Assert.False( settings.gameCenterAchievement.activeSelf );
 				settings.OnGameCenter();
@@ -284,12 +288,6 @@ namespace Solitaire.Tests {
 				int reports = Social.reportedScores.Count;
 				win();
 				Assert.Equal( new[] { new KeyValuePair<string, long>( AchievementManager.GPS_LEADERBOARD_1CARD, Game.main.gameData.score ) }, Social.reportedScores.Skip( reports ) );
-
-				Game.board.showSettingsPanel( true );
-				settings.OnGameCenter();
-				Assert.False( Social.localUser.authenticated );
-				Assert.False( settings.gameCenterAchievement.activeSelf );
-				Game.board.showSettingsPanel( false );
 			} );
 		}
 

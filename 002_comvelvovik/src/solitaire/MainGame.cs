@@ -640,6 +640,10 @@ namespace com.velvovik.solitaire
 			this.sendSessionData();
 
 			UnityEngine.Debug.Log("Social ID: " + SolitaireClient.instance.client.SocialId );
+
+			// Google Play sign-in, unless an earlier one failed
+			if (!UserState.noGPS)
+				startGPS ();
 	
 			// init themes
             ThemeLoader.instance.loadThemes(this.embedThemes);
