@@ -58,6 +58,9 @@ namespace Example
 			game.mainScreen = Child( game.mainCanvas.gameObject, "MainScreen" );
 			board = Add<UIGameBoard>( game.mainScreen, "GameBoard" );
 			game.gameBoard = board;
+			// The script execution order: the bottom panel's Update (Back opens the quit dialog
+			// while no panel shows) runs before the panels' own (Back closes them).
+			board.bottomPanel = Add<UIBottomPanel>( board.gameObject, "bottomPanel" );
 			buildPiles();
 			board.toolTip = Add<UIToolTip>( game.toolTipCanvasScaler.gameObject, "ToolTip" );
 			board.themeChallengePanel = Add<UIThemeChallenge>( board.gameObject, "themeChallengePanel" );

@@ -172,6 +172,13 @@ namespace Solitaire.Tests {
 		[Fact]
 		public void EscapeOnTheBoardAsksAndQuitEndsTheLoop() {
 			Assert.False( board.UIShowing(), Example.Scene.Describe() );
+			// Back with the settings open closes them, and only them.
+			board.bottomPanel.showSettings();
+			Game.Step();
+			Host.PressKey( KeyCode.Escape );
+			Game.Step();
+			Assert.False( board.settingsPanel.gameObject.activeSelf );
+			Assert.False( board.quitAppPanel.gameObject.activeSelf );
 			Host.PressKey( KeyCode.Escape );
 			Game.Step();
 			Assert.True( board.quitAppPanel.gameObject.activeSelf );
