@@ -304,6 +304,9 @@ namespace Solitaire.Tests {
 			Assert.Equal( "Coups 0", board.bottomPanel.moves.text );
 			Assert.Equal( "Nouvelle", newText.text );
 			Assert.Equal( "french", SolitairePrefs.language );
+			// Every screen's text has its French: no English key shows raw.
+			IDictionary<string, object> english = (IDictionary<string, object>)( (IDictionary<string, object>)SolitaireClient.instance.config["language"] )["english"];
+			Assert.DoesNotContain( english.Keys, k => GameDictionary.instance.getKey( k ) == k );
 
 			// Back to English the same way: the list is built afresh, French checked.
 			settings.onLanguage();
