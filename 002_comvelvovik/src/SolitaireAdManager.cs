@@ -238,6 +238,7 @@ public class SolitaireAdManager
 				doShowVideo = false;
 			} else {
 				MainGame.instance.processDeal ();
+				doShowIntersitial = false;
 			}
 		}
 	}
@@ -283,7 +284,9 @@ public class SolitaireAdManager
 		}
 
 		MoPub.requestInterstitialAd(interstitialAdUnit,string.Empty);
-		MainGame.instance.processDeal ();
+		// The deal continues only if the fallback timer has not already dealt it.
+		if (doShowIntersitial)
+			MainGame.instance.processDeal ();
 		doShowIntersitial = false;
 		MainGame.instance.adShield.SetActive (false);
 	}
@@ -346,6 +349,7 @@ public class SolitaireAdManager
 			if (!isReady) {
 				Debug.Log ("No Ad");
 
+				doShowVideo = true;
 				if (isChallengeReplay) {
 					onRewardedVideoReceivedRewardEvent (true);
 				} else {
@@ -397,6 +401,9 @@ public class SolitaireAdManager
 	{
 		Debug.Log ("onRewardedVideoClosedEvent: " + shouldReward);
 
+		// The SDK's close of a video that the fallback timer has already closed changes nothing.
+		if (!doShowVideo)
+			return;
 		if (closeTimer != null) {
 			LeanTween.cancel (closeTimer.id);
 			closeTimer = null;

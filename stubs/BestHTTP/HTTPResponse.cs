@@ -4,6 +4,9 @@ namespace BestHTTP {
 		public int StatusCode { get; private set; }
 		public byte[] Data { get; private set; }
 
+		// A 2xx status.
+		public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300; } }
+
 		internal HTTPResponse( int statusCode, byte[] data ) {
 			StatusCode = statusCode;
 			Data = data;

@@ -56,12 +56,12 @@ namespace com.velvovik.soliatire {
 
 		public void initClient(Action onCompleteCallback, string configJson, string stateJson)
 		{
-			Inited = false;
-			// Initialisation runs once per process. Later calls only reset Inited to false and
-			// never invoke their callback.
+			// Initialisation runs once per process. Later calls change nothing and never invoke
+			// their callback.
 			if (!m_serviceInit) {
 
                 Debug.Log ("Initializing GS");
+				Inited = false;
 				m_serviceInit = true;
 
 				PerformInitialCheck ();

@@ -141,8 +141,8 @@ namespace com.velvovik.solitaire
 					item.name = name;
 					items[name] = item;
 				}
-				// Any file for an older version is left on disk; only the index entry moves to the
-				// new name.
+				// The file of an older version goes, and the index entry moves to the new name.
+				File.Delete(Application.persistentDataPath + "/Cache/" + item.filename);
 				item.version     = version;
 				item.isAvailable = true;
 

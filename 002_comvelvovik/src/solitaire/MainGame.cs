@@ -2176,8 +2176,8 @@ namespace com.velvovik.solitaire
 			//Save it
 			GameData.instance.saveGame ();
 
-			// Only standard scoring reports to the leaderboard, chosen by the current 1-card or
-			// 3-card draw preference.
+			// Only standard scoring reports to the leaderboard of the game's own 1-card or 3-card
+			// draw.
 			if ((int)gameData.currentGameType == (int)SCORING.STANDARD) 
 			{
 				this.updateLeaderBoard (gameData.score);
@@ -2188,7 +2188,7 @@ namespace com.velvovik.solitaire
 		{
 			if (Social.localUser.authenticated) 
 			{
-				if (SolitairePrefs.cardsTurned == 1) 
+				if (gameData.currentCardTurn == 1) 
 				{
 					Social.ReportScore (score, AchievementManager.GPS_LEADERBOARD_1CARD, (bool success) => 
 					{
@@ -2211,6 +2211,10 @@ namespace com.velvovik.solitaire
 		public void showGameOver(object source, ElapsedEventArgs e)
 		{
 			MainThreadManager.Run (delegate {
+				// A second run queued before the first cleared endTimer (a repeat of the timer, or
+				// skip as it fired) finds the results already shown.
+				if (endTimer == null)
+					return;
 				if (gameData.currentGameType == SCORING.VEGAS) 
 				{
 					gameBoard.showGameOver (true, gameData.points, 0, gameData.score, this.coinsGained, gameData.startScore);

@@ -606,9 +606,9 @@ namespace com.velvovik.solitaire.data {
 			themeChallengeID		= data.Opt( "themeChallengeID", 0 );
 			themeChallengeTheme		= data.Opt( "themeChallengeTheme", 0 );
 			// isNewGame is false by now, so this assignment does not call startGame.
+			isNewGame				= false;
 			isGameActive			= data.Opt( "isGameActive", false );
 			isPlaying				= data.Opt( "isPlaying", false );
-			isNewGame				= false;
 
 			// UI refresh comes last, after all data is in place.
 			MainGame.instance.gameBoard.bindUI( true );

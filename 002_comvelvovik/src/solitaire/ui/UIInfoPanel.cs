@@ -30,10 +30,8 @@ namespace com.velvovik.solitaire.ui {
 				float offsetMin = ((320f  - margin / 2f) - 90f) / 0.7f;
 				float offsetMax = 120;
  
-				// Unlike the other panels, this one takes each new x offset from the opposite
-				// corner.
-				dialogRT.offsetMax = new Vector2(dialogRT.offsetMin.x, offsetMin);
-				dialogRT.offsetMin = new Vector2(dialogRT.offsetMax.x, -offsetMax);
+				dialogRT.offsetMax = new Vector2(dialogRT.offsetMax.x, offsetMin);
+				dialogRT.offsetMin = new Vector2(dialogRT.offsetMin.x, -offsetMax);
 			} else {
 				double screenRatio = ((double)Screen.height) / ((double)Screen.width);
 				Debug.Log("screenRatio: "+screenRatio);

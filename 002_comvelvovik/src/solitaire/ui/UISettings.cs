@@ -93,6 +93,9 @@ namespace com.velvovik.solitaire.ui
 		/// during BindUI, so toggle handlers running then do not ask for confirmation.
 		/// </summary>
 		private bool doingChange, setUp;
+
+		// The game's score before cumulative Vegas put its own in, for a cancelled change.
+		private int scoreBeforeCumulative;
 		
 		public GameObject buttonRestorePurcahses;
 
@@ -222,14 +225,14 @@ namespace com.velvovik.solitaire.ui
 				draw3Cards.Set(false, false);
 				
 				draw1CardsText.color = Color.black;
-				draw3CardsText.color = new UnityEngine.Color(146, 155, 255);
+				draw3CardsText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 			}
 			else
 			{
 				draw1Cards.Set(false, false);
 				draw3Cards.Set(true, false);
 				
-				draw1CardsText.color = new UnityEngine.Color(146, 155, 255);
+				draw1CardsText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				draw3CardsText.color = Color.black;
 			}
 
@@ -240,14 +243,14 @@ namespace com.velvovik.solitaire.ui
 				rightHand.Set(true, false);
 				
 				rightHandText.color = Color.black;
-				leftHandText.color = new UnityEngine.Color(146, 155, 255);
+				leftHandText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 			}
 			else
 			{
 				leftHand.Set(true, false);
 				rightHand.Set(false, false);
 				
-				rightHandText.color = new UnityEngine.Color(146, 155, 255);
+				rightHandText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				leftHandText.color = Color.black;
 			}
 			
@@ -259,8 +262,8 @@ namespace com.velvovik.solitaire.ui
 				animFast.Set(false, false);
 				animNone.Set(true, false);
 				
-				animSlowText.color = new UnityEngine.Color(146, 155, 255);
-				animFastText.color = new UnityEngine.Color(146, 155, 255);
+				animSlowText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
+				animFastText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				animNoneText.color = Color.black;
 				break;
 				
@@ -270,8 +273,8 @@ namespace com.velvovik.solitaire.ui
 				animNone.Set(false, false);
 				
 				animSlowText.color = Color.black;
-				animFastText.color = new UnityEngine.Color(146, 155, 255);
-				animNoneText.color = new UnityEngine.Color(146, 155, 255);
+				animFastText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
+				animNoneText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				break;
 				
 			case ANIM_SPEED.FAST:
@@ -279,9 +282,9 @@ namespace com.velvovik.solitaire.ui
 				animFast.Set(true, false);
 				animNone.Set(false, false);
 				
-				animSlowText.color = new UnityEngine.Color(146, 155, 255);
+				animSlowText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				animFastText.color = Color.black;
-				animNoneText.color = new UnityEngine.Color(146, 155, 255);
+				animNoneText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				break;
 			}
 
@@ -488,7 +491,7 @@ namespace com.velvovik.solitaire.ui
 			draw3Cards.Set(!draw1Cards.isOn, false);
 			
 			draw1CardsText.color = Color.black;
-			draw3CardsText.color = new UnityEngine.Color(146, 155, 255);
+			draw3CardsText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 
 			if (draw1Cards.isOn)
 				SolitairePrefs.cardsTurned = 1;
@@ -531,7 +534,7 @@ namespace com.velvovik.solitaire.ui
 			draw1Cards.Set(!draw1Cards.isOn, false);
 			draw3Cards.Set(!draw1Cards.isOn, false);
 			
-			draw1CardsText.color = new UnityEngine.Color(146, 155, 255);
+			draw1CardsText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 			draw3CardsText.color = Color.black;
 
 			SolitairePrefs.cardsTurned = 3;
@@ -555,7 +558,7 @@ namespace com.velvovik.solitaire.ui
 			
 			draw1Cards.Set(!draw3Cards.isOn, false);
 			
-			draw1CardsText.color = new UnityEngine.Color(146, 155, 255);
+			draw1CardsText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 			draw3CardsText.color = Color.black;
 
 			if (draw3Cards.isOn)
@@ -599,7 +602,7 @@ namespace com.velvovik.solitaire.ui
 				draw1Cards.Set(!draw3Cards.isOn, false);
 				
 				draw1CardsText.color = Color.black;
-				draw3CardsText.color = new UnityEngine.Color(146, 155, 255);
+				draw3CardsText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 
 				SolitairePrefs.cardsTurned = 1;
                 closeBtn.interactable = true;
@@ -617,7 +620,7 @@ namespace com.velvovik.solitaire.ui
 			rightHand.Set (!leftHand.isOn, false);
 				
 			leftHandText.color = Color.black;
-			rightHandText.color = new UnityEngine.Color(146, 155, 255);
+			rightHandText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 			
 			SolitairePrefs.isRightHand = rightHand.isOn;
 
@@ -634,7 +637,7 @@ namespace com.velvovik.solitaire.ui
 
 			leftHand.Set (!rightHand.isOn, false);
 				
-			leftHandText.color = new UnityEngine.Color(146, 155, 255);
+			leftHandText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 			rightHandText.color = Color.black;
 			
 			SolitairePrefs.isRightHand = rightHand.isOn;
@@ -659,16 +662,16 @@ namespace com.velvovik.solitaire.ui
 				animNone.Set(false, false);
 				
 				animSlowText.color = Color.black;
-				animFastText.color = new UnityEngine.Color(146, 155, 255);
-				animNoneText.color = new UnityEngine.Color(146, 155, 255);
+				animFastText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
+				animNoneText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 
 				SolitairePrefs.animationSpeed = ANIM_SPEED.NORMAL;
 			}
 			else if (!animFast.isOn && !animNone.isOn)
 			{
-				// The fallback only changes the toggle. SolitairePrefs.animationSpeed keeps its
-				// previous value.
+				// The fallback toggle's speed is saved with it.
 				animFast.Set(true, false);
+				SolitairePrefs.animationSpeed = ANIM_SPEED.FAST;
 			}
 
 			// Item id becomes, for example, "OPTIONS_SELECT_animations_fast".
@@ -689,9 +692,9 @@ namespace com.velvovik.solitaire.ui
 				animSlow.Set(false, false);
 				animNone.Set(false, false);
 				
-				animSlowText.color = new UnityEngine.Color(146, 155, 255);
+				animSlowText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				animFastText.color = Color.black;
-				animNoneText.color = new UnityEngine.Color(146, 155, 255);
+				animNoneText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 
 				SolitairePrefs.animationSpeed = ANIM_SPEED.FAST;
 			}
@@ -699,6 +702,7 @@ namespace com.velvovik.solitaire.ui
 			{
 
 				animSlow.Set(true, false);
+				SolitairePrefs.animationSpeed = ANIM_SPEED.NORMAL;
 			}
 
 			
@@ -718,8 +722,8 @@ namespace com.velvovik.solitaire.ui
 				animSlow.Set(false, false);
 				animFast.Set(false, false);
 				
-				animSlowText.color = new UnityEngine.Color(146, 155, 255);
-				animFastText.color = new UnityEngine.Color(146, 155, 255);
+				animSlowText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
+				animFastText.color = new UnityEngine.Color(146/255f, 155/255f, 1f);
 				animNoneText.color = Color.black;
 				
 				SolitairePrefs.animationSpeed = ANIM_SPEED.OFF;
@@ -727,6 +731,7 @@ namespace com.velvovik.solitaire.ui
 			else if (!animSlow.isOn && !animFast.isOn)
 			{
 				animSlow.Set(true, false);
+				SolitairePrefs.animationSpeed = ANIM_SPEED.NORMAL;
 			}
 			
 			trackEvent("animations", animNone.isOn?"none":(animFast.isOn?"fast":"slow"));
@@ -794,10 +799,11 @@ namespace com.velvovik.solitaire.ui
 
 				SolitairePrefs.vegasCumulative = vegasCumulative.isOn;
 
+			scoreBeforeCumulative = GameData.instance.score;
 			if (SolitairePrefs.vegasCumulative)
 			{
 				// Turning cumulative on loads the stored cumulative Vegas score into the current
-				// game before the player confirms.
+				// game before the player confirms; cancel puts the game's own score back.
 				GameData.instance.score = SolitaireStats.vegasCumulativeScore;
 				cumulativeOn.gameObject.SetActive(true);
 				cumulativeOff.gameObject.SetActive(false);
@@ -842,9 +848,12 @@ namespace com.velvovik.solitaire.ui
 				()=>{
 
 					// Cancel flips the toggle back, with no callback, and saves the restored
-					// value.
+					// value, its labels and the game's score.
 					vegasCumulative.Set(!vegasCumulative.isOn, false);
 					SolitairePrefs.vegasCumulative = vegasCumulative.isOn;
+					cumulativeOn.gameObject.SetActive(vegasCumulative.isOn);
+					cumulativeOff.gameObject.SetActive(!vegasCumulative.isOn);
+					GameData.instance.score = scoreBeforeCumulative;
 
 				doingChange = false;
 				closeBtn.interactable = true;

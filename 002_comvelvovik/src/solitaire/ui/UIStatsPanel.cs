@@ -99,15 +99,14 @@ namespace com.velvovik.solitaire.ui
                 this.tweenCoinCountUpID = -1;
             }
             float duration = 0.2f;
-            // Counts up from whatever the label currently shows; int.Parse throws if the label
-            // holds anything but an integer.
-            int num2 = int.Parse(this.coins.text);
+            // Counts up to the coin total, which already holds coinsEarned, so a count-up that
+            // cuts into another still ends on the real total.
+            int num2 = UserState.coins - coinsEarned;
             // Shows the final total at once. The tween below overwrites it from the next frame,
             // which keeps the label at a correct value if the tween is cancelled.
             this.coins.text = UserState.coins.ToString();
-            // Example: label 100 and coinsEarned 25 tween 100 to 125 over 0.2 s, showing truncated
-            // values such as 112. The end value comes from the label, not UserState.coins, so the
-            // two only match when the label was current.
+            // Example: a total of 125 and coinsEarned 25 tween 100 to 125 over 0.2 s, showing
+            // truncated values such as 112.
             this.tweenCoinCountUpID = LeanTween.value((float) num2, (float) (num2 + coinsEarned), duration).setOnUpdate((float val) => this.coins.text = ((int) val).ToString()).id;
             // Pulse grows to 1.5 times the base scale for the same 0.2 s, then shrinks back, so
             // one pulse lasts 0.4 s in total.

@@ -263,7 +263,7 @@ namespace com.velvovik.solitaire.ui {
                 public void OnDownload() {
                         // Without a connection, nothing is hidden and no download starts.
                         if(!SolitaireClient.instance.isConnected) {
-                                MainGame.instance.gameBoard.showToopTip(string.Empty, "TEXT_CONNECT_TO_WIFI");
+                                MainGame.instance.gameBoard.showToopTip(string.Empty, GameDictionary.instance.getKey("TEXT_CONNECT_TO_WIFI"));
                                 return;
                         }
                         

@@ -50,6 +50,7 @@ namespace com.velvovik.solitaire.ui
         private bool _isSetToActiveInConfig = false;
 
         Vector3 _v3BubblePos;
+        Vector3 _v3PointerScale;
 
         #region properties
         public static UITutorialManager instance
@@ -68,6 +69,8 @@ namespace com.velvovik.solitaire.ui
             // The bubble's start position is the anchor that all per-step bubble offsets are added
             // to.
             _v3BubblePos = bubble != null ? bubble.transform.position : Vector3.zero;
+            // The pointer's rest scale, which each pulse grows from.
+            _v3PointerScale = pointer != null ? pointer.transform.localScale : Vector3.one;
 
 			if (!Utils.isPhone)
 			{
@@ -294,9 +297,10 @@ namespace com.velvovik.solitaire.ui
             float fDuration = 0.35f;
             float fScaleAmount = 1.1f;
             
-            // Cancelling first keeps repeated calls from stacking tweens, which would grow the
-            // scale each time.
+            // Cancelling first keeps repeated calls from stacking tweens, and a pulse cut short
+            // goes back to the rest scale, so the scale never grows from one step to the next.
             LeanTween.cancel(pointer);
+            pointer.transform.localScale = _v3PointerScale;
             Vector3 scaleCur = pointer.transform.localScale;
             Vector3 scaleBig = new Vector3(scaleCur.x * fScaleAmount, scaleCur.y * fScaleAmount, scaleCur.z * fScaleAmount);
 

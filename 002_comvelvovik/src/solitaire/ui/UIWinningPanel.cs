@@ -164,8 +164,8 @@ namespace com.velvovik.solitaire.ui
             if (SolitairePrefs.showScores)
 			{
 				// Undoes the upward share button shift that showGameOver makes when scores are
-				// shown.
-				shareButton.gameObject	.transform.localPosition -= new Vector3(0, 40, 0);
+				// shown: 40 on a tablet, 50 on a phone.
+				shareButton.gameObject	.transform.localPosition -= new Vector3(0, Utils.isPhone ? 50 : 40, 0);
 			}
         }
 

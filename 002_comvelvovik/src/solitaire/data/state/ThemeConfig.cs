@@ -60,15 +60,14 @@ namespace com.velvovik.solitaire.data.state
 		public static IDictionary<string, object> getChallenges(string name)
 		{
 		    IDictionary<string, object> selectedTheme = getTheme(name);
-		    // Throws if no theme has this name or it lacks "unlocks", since neither null is
-		    // checked.
+		    // No theme of this name, or one without "unlocks", gives null.
 		    List<object> unlocks = GSDataUtils.GetArray(selectedTheme as Dictionary<string, object>, "unlocks", null);
 
-		    for (int c = 0; c < unlocks.Count; c++)
+		    for (int c = 0; unlocks != null && c < unlocks.Count; c++)
 		    {
 		        IDictionary<string, object> unlock = unlocks[c] as Dictionary<string, object>;
-                // Returns only the first unlock of type "challenge".
-                if (Data.Opt<string>(unlock, "type", null) == "challenge")
+                // Returns only the first unlock of type "challenges".
+                if (Data.Opt<string>(unlock, "type", null) == "challenges")
 		        {
 		            return unlock;
 		        }

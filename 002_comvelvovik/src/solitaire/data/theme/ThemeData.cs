@@ -204,15 +204,18 @@ namespace com.velvovik.solitaire.data.theme
             HTTPRequest request = new HTTPRequest(uri, (req, resp) =>
             { 
             	// Processing is ignored and states not listed change nothing, so isLoading is
-            	// cleared only by the cache accepting the data or by one of the three failure
-            	// states.
+            	// cleared only by the cache accepting the data, by an error status or by one of
+            	// the three failure states.
             	switch (req.State)
 			    {
 			        case HTTPRequestStates.Processing:
 			            break;	
 			        case HTTPRequestStates.Finished:
 			            byte[] data = (resp.Data);
-			            themeData.onFileLoadOk(data);
+			            if (resp.IsSuccess)
+			                themeData.onFileLoadOk(data);
+			            else
+			                themeData.onFileLoadError(name);
 			            break;
 			        case HTTPRequestStates.Error:
 			        case HTTPRequestStates.ConnectionTimedOut:
@@ -228,15 +231,16 @@ namespace com.velvovik.solitaire.data.theme
 		}
 
 		/// <summary>
-		/// Only caches the bytes; loadThemeAssetPack must still be called to get themeInfo.
+		/// Only caches the bytes; loadThemeAssetPack must still be called to get themeInfo. The
+		/// load ends either way, so a file the cache refuses can be downloaded again.
 		/// </summary>
 		public void onThemeFileLoadOk(byte[] data)
 		{
 			this.progression = 0f;
+			isThemeLoading = false;
 			
 			if (CacheManager.instance.addFile(themeBundleName, data, themeBundleVersion))
 			{
-				isThemeLoading = false;
 				hasThemeInfoPack = true;
 				Debug.Log("onThemeFileLoadOk: " + themeBundleName );
 			}
@@ -313,6 +317,8 @@ namespace com.velvovik.solitaire.data.theme
 		
 		public void loadThemeFile( )
 		{
+			isThemeLoading = true;
+			
 			ThemeData themeData = this;
             System.Uri uri = new System.Uri(this.themeBundleUrl);
             HTTPRequest request = new HTTPRequest(uri, (req, resp) =>
@@ -323,7 +329,10 @@ namespace com.velvovik.solitaire.data.theme
 			            break;	
 			        case HTTPRequestStates.Finished:
 			            byte[] data = (resp.Data);
-			            themeData.onThemeFileLoadOk(data);
+			            if (resp.IsSuccess)
+			                themeData.onThemeFileLoadOk(data);
+			            else
+			                themeData.onThemeFileLoadError(name);
 			            break;
 			        case HTTPRequestStates.Error:
 			        case HTTPRequestStates.ConnectionTimedOut:
