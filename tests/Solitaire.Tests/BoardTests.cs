@@ -400,12 +400,17 @@ namespace Solitaire.Tests {
 			Assert.Equal( 3, SavedMoves() );
 			string before = Board();
 
-			// The next start finds an empty board and the saved game.
+			// The next start finds an empty board and the saved game, which it lays back as a game
+			// already begun, even with a deal that no move has begun (isNewGame) before it.
+			int played = UserState.gamesPlayed;
 			main.clear();
 			Assert.All( piles, p => Assert.Empty( p.uiCards ) );
+			main.gameData.isNewGame = true;
 			main.gameBoardShown();
 			Game.Settle();
 			Assert.Equal( before, Board() );
+			Assert.Equal( played, UserState.gamesPlayed );
+			Assert.False( main.gameData.isNewGame );
 			Assert.All( piles, p => Assert.All( p.uiCards, c => Assert.True( c.gameObject.activeInHierarchy ) ) );
 			Assert.Equal( Text( "TEXT_SCORE", 20 ), board.bottomPanel.score.text );
 

@@ -28,6 +28,8 @@ namespace Solitaire.Tests {
 		public readonly bool[] pileTopUp = new bool[7];
 		public readonly int stockAfterDeal;
 		public readonly List<string> tutorialTexts = new List<string>();
+		// The pointer's scale as each step that the click opens starts.
+		public readonly List<Vector3> pointerScales = new List<Vector3>();
 
 		public GameFixture() {
 			Scene.Build( dataPath );
@@ -46,6 +48,9 @@ namespace Solitaire.Tests {
 			while( Scene.tutorial.gameObject.activeSelf && tutorialTexts.Count < 10 ) {
 				tutorialTexts.Add( Scene.tutorial.bubbleText.text );
 				Scene.tutorial.OnClick();
+				if( Scene.tutorial.gameObject.activeSelf ) {
+					pointerScales.Add( Scene.tutorial.pointer.transform.localScale );
+				}
 				Game.Step();
 			}
 			Game.CloseAll();

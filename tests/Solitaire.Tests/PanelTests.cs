@@ -97,6 +97,8 @@ namespace Solitaire.Tests {
 			Assert.Equal( "Version " + TrackedBundleVersion.Current + "P", settings.version.text );
 			Assert.Equal( "Player ID: " + SolitaireClient.instance.ClientId, settings.clientID.text );
 			Assert.True( settings.draw1Cards.isOn );
+			// The choice not taken is in muted blue.
+			Assert.Equal( new Color( 146 / 255f, 155 / 255f, 1f ), settings.draw3CardsText.color );
 
 			click( settings.draw3Cards, settings.On3Cards );
 			shown( board.yesNoPanel );
@@ -259,10 +261,13 @@ namespace Solitaire.Tests {
 			Assert.False( settings.vegasToggle.isOn );
 			shown( settings.vegasOff );
 
+			// Cumulative cancelled keeps the game's own score.
+			data.score = 35;
 			click( settings.vegasCumulative, settings.OnVegasCumulative );
 			board.yesNoPanel.OnNo();
 			Assert.False( SolitairePrefs.vegasCumulative );
 			Assert.False( settings.vegasCumulative.isOn );
+			Assert.Equal( 35, data.score );
 
 			// A cancelled change leaves the next one free to ask again.
 			click( settings.draw3Cards, settings.On3Cards );
@@ -385,6 +390,12 @@ namespace Solitaire.Tests {
 			Assert.False( row.rewardBtn.interactable );
 			Assert.True( reward > 0 );
 			Assert.Equal( coins + reward, UserState.coins );
+			// Another claim's count-up that cuts into this one still ends on the total.
+			Assert.True( Host.RunUntil( () => stats.coins.text == UserState.coins.ToString(), 2f ) );
+			Game.Step( 3 );
+			Assert.NotEqual( UserState.coins.ToString(), stats.coins.text );
+			UserState.coins += 7;
+			stats.coinCountUp( 7 );
 			Host.RunFor( 1f );
 			Assert.Equal( UserState.coins.ToString(), stats.coins.text );
 			Assert.Equal( count - 1, AchievementManager.instance.count );
@@ -393,7 +404,7 @@ namespace Solitaire.Tests {
 
 			closeStatsAfterWin().OnNewGame();
 			Game.WaitDeal();
-			Assert.Equal( coins + reward, UserState.coins );
+			Assert.Equal( coins + reward + 7, UserState.coins );
 		}
 
 		[Fact]
@@ -442,6 +453,10 @@ namespace Solitaire.Tests {
 		public void TutorialFirstScreenStepsCameInTurnAndDoNotComeBack() {
 			string[] steps = { UITutorialManager.FIRST_SCREEN_1, UITutorialManager.FIRST_SCREEN_2, UITutorialManager.FIRST_SCREEN_3 };
 			Assert.Equal( steps.Select( id => GameDictionary.instance.getKey( "TUTORIAL_" + id ) ), start.tutorialTexts );
+			// The third step's pointer pulses from the second's rest scale, not from where its
+			// cut-short pulse left it.
+			Assert.Equal( 2, start.pointerScales.Count );
+			Assert.Equal( start.pointerScales[0], start.pointerScales[1] );
 			foreach( string id in steps ) {
 				Assert.True( TutorialState.getStepCompleted( id ) );
 				Assert.False( Scene.tutorial.showStep( id ) );

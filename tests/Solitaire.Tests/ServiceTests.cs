@@ -112,6 +112,28 @@ namespace Solitaire.Tests {
 				Assert.Equal( shown + 1, MoPub.shownAds.Count );
 				MoPub.fillAds = true;
 				Assert.True( Host.RunUntil( () => ads.interstitialReady, 5f ) );
+
+				// The ad's dismiss comes after the fallback timer has dealt: neither it nor a later
+				// video closed unrewarded deals again.
+				MoPubManager.onInterstitialDismissedEvent -= ads.onInterstitialDismissedEvent;
+				try {
+					Game.board.bottomPanel.cancel();
+					Game.Step( 2 );
+					Game.board.newGamePanel.OnNewGame();
+					Assert.True( shield.activeSelf );
+					Host.RunFor( 5.5f );
+					Game.WaitDeal();
+					MoPub.rewardVideos = false;
+					ads.showVideoAd( "More Coins" );
+					Host.RunFor( 1f );
+					Assert.Equal( 24, Game.main.gameData.deck.getSize() );
+					ads.onInterstitialDismissedEvent();
+					Host.RunFor( 3f );
+					Assert.Equal( 7, Game.board.tableauCards[6].uiCards.Count );
+					Assert.Equal( 24, Game.main.gameData.deck.getSize() );
+				} finally {
+					MoPubManager.onInterstitialDismissedEvent += ads.onInterstitialDismissedEvent;
+				}
 			} );
 			ads.adDelay = delay;
 		}
@@ -194,6 +216,19 @@ namespace Solitaire.Tests {
 				Assert.True( Game.board.dailyChallengePanel.gameObject.activeSelf );
 				Assert.Equal( rounds + 1, events( "ROUND_START" ).Count );
 				Game.board.showDailyChallenge( false );
+
+				// The fallback timer grants the replay before the video reports: its reward and
+				// close that follow deal nothing more and open no panel.
+				MoPub.rewardVideos = true;
+				Assert.True( Host.RunUntil( () => ads.videoAdReadyChallenge, 5f ) );
+				Game.board.bottomPanel.cancel();
+				Game.board.quitGamePanel.OnRetry();
+				Assert.True( Host.RunUntil( () => MoPub.shownAds.Count == shown + 3, 1f ) );
+				Game.main.closeVideoAdShield();
+				dealt();
+				Host.RunFor( 1f );
+				Assert.Equal( rounds + 2, events( "ROUND_START" ).Count );
+				Assert.False( Game.board.dailyChallengePanel.gameObject.activeSelf );
 			} );
 		}
 
@@ -285,9 +320,14 @@ namespace Solitaire.Tests {
 				Assert.Contains( "Social.ShowAchievementsUI", log( settings.OnGameCenterAchievements, 0f ) );
 				Game.board.showSettingsPanel( false );
 
+				// The board is the game's own draw, though the preference changed after the deal.
 				int reports = Social.reportedScores.Count;
-				win();
+				Game.Deal( Game.easyWin, 1 );
+				SolitairePrefs.cardsTurned = 3;
+				Game.PlayEasyWin();
 				Assert.Equal( new[] { new KeyValuePair<string, long>( AchievementManager.GPS_LEADERBOARD_1CARD, Game.main.gameData.score ) }, Social.reportedScores.Skip( reports ) );
+				Game.main.skipWinAnim();
+				Host.RunFor( 6f );
 			} );
 		}
 

@@ -1,3 +1,4 @@
+using com.velvovik.soliatire;
 using Xunit;
 
 namespace Solitaire.Tests {
@@ -20,6 +21,12 @@ namespace Solitaire.Tests {
 				Assert.True( start.pileTopUp[i] );
 			}
 			Assert.Equal( 24, start.stockAfterDeal );
+
+			// A second start of the client (a scene reload) leaves it started.
+			string id = SolitaireClient.instance.ClientId;
+			SolitaireClient.instance.initClient( null, "{}", "{}" );
+			Assert.True( SolitaireClient.instance.Inited );
+			Assert.Equal( id, SolitaireClient.instance.ClientId );
 		}
 	}
 }

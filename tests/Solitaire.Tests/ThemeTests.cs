@@ -320,24 +320,41 @@ namespace Solitaire.Tests {
 					config["dlc"] = new Dictionary<string, object> { { "baseUrl", baseUrl }, { "files", new List<object> { file } } };
 					main.ConfigChanged();
 					ownNight();
-					board.showThemePanel( 1 );
-					// The server's version 2 arrives damaged: its MD5 differs from the config's.
+					// Night as a theme whose pack is not yet downloaded: its screen offers the download.
 					ThemeData night = ThemeLoader.instance.getTheme( "night" );
+					night.hasThemeInfoPack = false;
+					board.showThemePanel( 1 );
+					UIThemeSelect panel = board.themePanel;
+					Assert.True( panel.downloadBtn.gameObject.activeSelf );
+					// The server's version 2 arrives damaged: its MD5 differs from the config's.
 					bool began = false;
-					board.themePanel.OnDownload();
+					panel.OnDownload();
+					// While it loads the progress shows, not the download button.
+					Game.Step( 2 );
+					Assert.True( panel.downloadProgress.gameObject.activeSelf );
+					Assert.False( panel.downloadBtn.gameObject.activeSelf );
 					waitFor( () => ( began |= night.progression > 0f ) && night.progression == 0f );
 					Assert.False( CacheManager.instance.hasFile( "night.pack" ) );
+					// Refused, the download can be tried again.
+					Game.Step( 2 );
+					Assert.True( panel.downloadBtn.gameObject.activeSelf );
+
+					// A pack that the server does not have (an error status) ends its load.
+					night.loadSelectFile( baseUrl + "/android/themes/1/night.select", night.selectBundleName, night.selectBundleVersion );
+					Assert.True( night.isLoading );
+					waitFor( () => !night.isLoading );
 
 					file["version"] = "3";
 					file["md5"] = new Dictionary<string, object> { { "Android", md5( v3 ) } };
 					main.ConfigChanged();
 					board.themePanel.OnDownload();
 					waitFor( () => CacheManager.instance.hasFile( "night.pack", md5( v3 ) ) );
-					Assert.Equal( new[] { "/android/themes/2/night.pack", "/android/themes/3/night.pack" }, asked );
+					Assert.Equal( new[] { "/android/themes/2/night.pack", "/android/themes/1/night.select", "/android/themes/3/night.pack" }, asked );
 					Assert.False( CacheManager.instance.hasFile( "night.pack", md5( v2 ) ) );
 					Assert.Equal( new[] { Path.Combine( cache, "night.pack." + md5( v3 ) ) }, Directory.GetFiles( cache ) );
 					Assert.Equal( v3, File.ReadAllBytes( Path.Combine( cache, "night.pack." + md5( v3 ) ) ) );
 				} finally {
+					ThemeLoader.instance.getTheme( "night" ).hasThemeInfoPack = true;
 					listener.Stop();
 					config.Remove( "dlc" );
 					CacheManager.instance.clearCache();
@@ -365,7 +382,7 @@ namespace Solitaire.Tests {
 		}
 
 		// Serves from 127.0.0.1 at a free port: a path holding a key gets its bytes, in two halves
-		// 0.2 s apart (so the download's progress shows before its end).
+		// 0.2 s apart (so the download's progress shows before its end); any other is not found.
 		static HttpListener serve( Dictionary<string, byte[]> packs, out string baseUrl, List<string> asked ) {
 			TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
 			probe.Start();
@@ -384,9 +401,11 @@ namespace Solitaire.Tests {
 					}
 					string path = context.Request.Url.AbsolutePath;
 					byte[] body = new byte[0];
+					context.Response.StatusCode = 404;
 					foreach( KeyValuePair<string, byte[]> pack in packs ) {
 						if( path.Contains( pack.Key ) ) {
 							body = pack.Value;
+							context.Response.StatusCode = 200;
 						}
 					}
 					context.Response.ContentLength64 = body.Length;
@@ -471,6 +490,10 @@ namespace Solitaire.Tests {
 				Assert.True( panel.gameObject.activeSelf );
 				Assert.Equal( 0, ThemeState.curTheme );
 				Assert.False( main.adShield.activeSelf );
+
+				// The config's challenge set of a theme; none for a name no theme has.
+				Assert.Same( nightUnlocks[4], ThemeConfig.getChallenges( "night" ) );
+				Assert.Null( ThemeConfig.getChallenges( "nosuch" ) );
 			}
 		}
 
