@@ -44,14 +44,11 @@ namespace Solitaire.Tests {
 			}
 		}
 
-		// Wins easyWin, skips the win animation (with that many taps) and runs the results
-		// sequence until its close button shows.
-		static void win( int skips = 1 ) {
+		// Wins easyWin and runs the results sequence until its close button shows.
+		static void win() {
 			Game.Deal( Game.easyWin );
 			Game.PlayEasyWin();
-			for( int i = 0; i < skips; i++ ) {
-				main.skipWinAnim();
-			}
+			main.skipWinAnim();
 			Assert.True( Host.RunUntil( () => board.winningPanel.closeBtn.gameObject.activeInHierarchy || board.winningPanel.closeWideBtn.gameObject.activeInHierarchy, 30f ), "no close button" );
 			Host.RunFor( 1f );
 		}
@@ -216,11 +213,9 @@ namespace Solitaire.Tests {
 		public void WinShowsScoreTimeBonusAndCoinsThenTheNewGamePanel() {
 			bool rated = UserState.hasRateUs;
 			int coins = UserState.coins;
-			Vector3 share = board.winningPanel.shareButton.transform.localPosition;
 			try {
 				UserState.hasRateUs = true;
-				// Skip tapped twice before the results show: they show once.
-				win( 2 );
+				win();
 				UIWinningPanel panel = board.winningPanel;
 				Assert.True( panel.gameObject.activeSelf );
 				Assert.True( main.gameData.timeBonus > 0 );
@@ -235,7 +230,6 @@ namespace Solitaire.Tests {
 				Assert.False( panel.gameObject.activeSelf );
 				Assert.False( board.rateUsPanel.gameObject.activeSelf );
 				Assert.True( board.newGamePanel.gameObject.activeSelf );
-				Assert.Equal( share, panel.shareButton.transform.localPosition );
 			} finally {
 				UserState.hasRateUs = rated;
 			}

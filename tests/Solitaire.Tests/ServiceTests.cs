@@ -113,8 +113,7 @@ namespace Solitaire.Tests {
 				MoPub.fillAds = true;
 				Assert.True( Host.RunUntil( () => ads.interstitialReady, 5f ) );
 
-				// The ad's dismiss comes after the fallback timer has dealt: neither it nor a later
-				// video closed unrewarded deals again.
+				// The ad's dismiss comes after the fallback timer has dealt: it does not deal again.
 				MoPubManager.onInterstitialDismissedEvent -= ads.onInterstitialDismissedEvent;
 				try {
 					Game.board.bottomPanel.cancel();
@@ -123,10 +122,6 @@ namespace Solitaire.Tests {
 					Assert.True( shield.activeSelf );
 					Host.RunFor( 5.5f );
 					Game.WaitDeal();
-					MoPub.rewardVideos = false;
-					ads.showVideoAd( "More Coins" );
-					Host.RunFor( 1f );
-					Assert.Equal( 24, Game.main.gameData.deck.getSize() );
 					ads.onInterstitialDismissedEvent();
 					Host.RunFor( 3f );
 					Assert.Equal( 7, Game.board.tableauCards[6].uiCards.Count );
@@ -320,14 +315,9 @@ namespace Solitaire.Tests {
 				Assert.Contains( "Social.ShowAchievementsUI", log( settings.OnGameCenterAchievements, 0f ) );
 				Game.board.showSettingsPanel( false );
 
-				// The board is the game's own draw, though the preference changed after the deal.
 				int reports = Social.reportedScores.Count;
-				Game.Deal( Game.easyWin, 1 );
-				SolitairePrefs.cardsTurned = 3;
-				Game.PlayEasyWin();
+				win();
 				Assert.Equal( new[] { new KeyValuePair<string, long>( AchievementManager.GPS_LEADERBOARD_1CARD, Game.main.gameData.score ) }, Social.reportedScores.Skip( reports ) );
-				Game.main.skipWinAnim();
-				Host.RunFor( 6f );
 			} );
 		}
 

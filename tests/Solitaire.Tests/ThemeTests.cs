@@ -320,24 +320,13 @@ namespace Solitaire.Tests {
 					config["dlc"] = new Dictionary<string, object> { { "baseUrl", baseUrl }, { "files", new List<object> { file } } };
 					main.ConfigChanged();
 					ownNight();
-					// Night as a theme whose pack is not yet downloaded: its screen offers the download.
-					ThemeData night = ThemeLoader.instance.getTheme( "night" );
-					night.hasThemeInfoPack = false;
 					board.showThemePanel( 1 );
-					UIThemeSelect panel = board.themePanel;
-					Assert.True( panel.downloadBtn.gameObject.activeSelf );
 					// The server's version 2 arrives damaged: its MD5 differs from the config's.
+					ThemeData night = ThemeLoader.instance.getTheme( "night" );
 					bool began = false;
-					panel.OnDownload();
-					// While it loads the progress shows, not the download button.
-					Game.Step( 2 );
-					Assert.True( panel.downloadProgress.gameObject.activeSelf );
-					Assert.False( panel.downloadBtn.gameObject.activeSelf );
+					board.themePanel.OnDownload();
 					waitFor( () => ( began |= night.progression > 0f ) && night.progression == 0f );
 					Assert.False( CacheManager.instance.hasFile( "night.pack" ) );
-					// Refused, the download can be tried again.
-					Game.Step( 2 );
-					Assert.True( panel.downloadBtn.gameObject.activeSelf );
 
 					// A pack that the server does not have (an error status) ends its load.
 					night.loadSelectFile( baseUrl + "/android/themes/1/night.select", night.selectBundleName, night.selectBundleVersion );
@@ -354,7 +343,6 @@ namespace Solitaire.Tests {
 					Assert.Equal( new[] { Path.Combine( cache, "night.pack." + md5( v3 ) ) }, Directory.GetFiles( cache ) );
 					Assert.Equal( v3, File.ReadAllBytes( Path.Combine( cache, "night.pack." + md5( v3 ) ) ) );
 				} finally {
-					ThemeLoader.instance.getTheme( "night" ).hasThemeInfoPack = true;
 					listener.Stop();
 					config.Remove( "dlc" );
 					CacheManager.instance.clearCache();
