@@ -311,13 +311,13 @@ namespace com.velvovik.solitaire
 
 		#region Push
 
-		public void notificationReceivedEvent(Dictionary<string, object> obj)
+		public void notificationReceivedEvent(Dictionary<string, object> notification)
 		{
             UnityEngine.Debug.Log("notificationReceivedEvent: ");
 
 			String Url = TRACKOPENPUSH_URL;
 			Url += "?appid=3038";
-			Url += "&pushid=" + GSDataUtils.GetString(obj, "pushid", string.Empty);
+			Url += "&pushid=" + GSDataUtils.GetString(notification, "pushid", string.Empty);
             Url += "&idfv=" + SystemInfo.deviceUniqueIdentifier;
 			Url += "&idfa=" + instance.idfa;
 			Url += "&event_cd=OPEN_PUSH";
@@ -1345,10 +1345,10 @@ namespace com.velvovik.solitaire
 
 				if (randoms != null) 
 				{
-					int winIndex = UnityEngine.Random.Range (0, randoms.Count);
-					int curIndex = Convert.ToInt32(randoms [winIndex]);
+					int randomIndex = UnityEngine.Random.Range (0, randoms.Count);
+					int animationIndex = Convert.ToInt32(randoms [randomIndex]);
 					
-					themeAnimation = GameObject.Instantiate (ThemeLoader.instance.curTheme.animations [curIndex]);
+					themeAnimation = GameObject.Instantiate (ThemeLoader.instance.curTheme.animations [animationIndex]);
 					themeAnimation.transform.SetParent (gameBoard.animationLayer.transform);
 					themeAnimation.transform.localPosition = Vector3.zero;	
 					themeAnimation.transform.localScale = Vector3.one;
@@ -1508,22 +1508,22 @@ namespace com.velvovik.solitaire
 			this.gameData.isDealing = true;
 		}
 
-		private void processDealCard(TweenData obj, int delay, bool last)
+		private void processDealCard(TweenData tweenData, int delay, bool last)
 		{
-			obj.uiCard.transform.position = obj.startPosition;
-			obj.last = last;
+			tweenData.uiCard.transform.position = tweenData.startPosition;
+			tweenData.last = last;
 
-			obj.uiCard.gameObject.SetActive (false);
+			tweenData.uiCard.gameObject.SetActive (false);
 
 			// The card is hidden until its first tween update, so cards waiting on their delay do
 			// not show at the deal point.
-			LeanTween.move(obj.uiCard.gameObject, obj.endPosition, 0.4f)
+			LeanTween.move(tweenData.uiCard.gameObject, tweenData.endPosition, 0.4f)
 				.setDelay(delay/1000f)
 				.setEase( LeanTweenType.easeInCubic )
-				.setOnUpdateParam( obj )
+				.setOnUpdateParam( tweenData )
 				.setOnUpdate((float value, object p) => { TweenData data = (TweenData)p; data.uiCard.gameObject.SetActive(true); })
-				.setOnCompleteParam( obj )
-				.setOnComplete((object p) => { TweenData data = (TweenData)p; data.uiCard.transform.SetParent(data.parent); if(data.last) { instance.dealDone();} ; }, obj);
+				.setOnCompleteParam( tweenData )
+				.setOnComplete((object p) => { TweenData data = (TweenData)p; data.uiCard.transform.SetParent(data.parent); if(data.last) { instance.dealDone();} ; }, tweenData);
 		}
 
 		public void dealDone()
@@ -1726,8 +1726,8 @@ namespace com.velvovik.solitaire
 
 					// The threshold comes from config and defaults to 2 passes without points. The
 					// counter is reset once the prompt has been shown.
-					int MAX_STCS_TURN = Data.Opt<int> (SolitaireClient.instance.config, "decksTurnedNoPoints", 2);
-					if (gameData.decksTurnedNoPoints >= MAX_STCS_TURN) 
+					int maxDecksTurnedNoPoints = Data.Opt<int> (SolitaireClient.instance.config, "decksTurnedNoPoints", 2);
+					if (gameData.decksTurnedNoPoints >= maxDecksTurnedNoPoints) 
 					{
 						gameBoard.showYesNo (delegate {
 							retire ();
@@ -1872,7 +1872,7 @@ namespace com.velvovik.solitaire
 			// Vegas coins are a configured reward per step of vegasDivide points above vegasBase,
 			// rounded up and never negative. For example, a gain of 60 with base 52 and divide 5
 			// gives ceil(8 / 5) = 2 steps.
-			coins = (int)Mathf.Max(Mathf.Ceil ((float)(score - CoinRewardsConfig.vegasBase )/ (float)CoinRewardsConfig.vegasDivide), 0);
+			coins = (int)Mathf.Max(Mathf.Ceil ((float)(score - CoinRewardsConfig.vegasBase )/ CoinRewardsConfig.vegasDivide), 0);
 			coins = CoinRewardsConfig.vegasReward * coins;
 
 			GameAnalytics.NewResourceEvent (GAResourceFlowType.Source, "coins", coins, "reward", gameData.gameType);
@@ -1963,7 +1963,7 @@ namespace com.velvovik.solitaire
 				
 				if (config.ContainsKey("coinRewards")) 
 				{
-					if( (int)this.gameData.currentGameType == (int)SCORING.STANDARD )
+					if( this.gameData.currentGameType == SCORING.STANDARD )
 					{
 						coins = CoinRewardsConfig.winReward;
 						
@@ -1979,7 +1979,7 @@ namespace com.velvovik.solitaire
 					else
 					{
 						int score = gameData.points - gameData.startScore;
-						coins = (int)Mathf.Max(Mathf.Ceil ((float)(score - CoinRewardsConfig.vegasBase )/ (float)CoinRewardsConfig.vegasDivide), 0);
+						coins = (int)Mathf.Max(Mathf.Ceil ((float)(score - CoinRewardsConfig.vegasBase )/ CoinRewardsConfig.vegasDivide), 0);
 						coins = CoinRewardsConfig.vegasReward * coins;
 					}
 				}
@@ -2178,7 +2178,7 @@ namespace com.velvovik.solitaire
 
 			// Only standard scoring reports to the leaderboard of the game's own 1-card or 3-card
 			// draw.
-			if ((int)gameData.currentGameType == (int)SCORING.STANDARD) 
+			if (gameData.currentGameType == SCORING.STANDARD) 
 			{
 				this.updateLeaderBoard (gameData.score);
 			}
@@ -2323,16 +2323,16 @@ namespace com.velvovik.solitaire
 			gameData.isAutoComplete = true;
 		}
 
-		private void autoCompleteTween(TweenData obj, float delay, bool isLast)
+		private void autoCompleteTween(TweenData tweenData, float delay, bool isLast)
 		{
-			obj.uiCard.gameObject.transform.position = obj.startPosition;
-			obj.last = isLast;
+			tweenData.uiCard.gameObject.transform.position = tweenData.startPosition;
+			tweenData.last = isLast;
 
-			LeanTween.move( obj.uiCard.gameObject, obj.endPosition, 0.15f )
+			LeanTween.move( tweenData.uiCard.gameObject, tweenData.endPosition, 0.15f )
 				.setDelay(delay/1000f)
 				.setEase( LeanTweenType.easeInQuad )
-				.setOnCompleteParam( obj )
-				.setOnComplete((object p) => { TweenData data = (TweenData)p; data.uiCard.transform.SetParent(data.parent); instance.incMoves(); instance.gameData.playFlipSound(); if(data.uiCard.card.value == 0) { instance.addScore(instance.gameData.foundationAcePoints, false); } else { instance.addScore(instance.gameData.foundationPoints, false); } if(data.last) {instance.gameData.isAutoComplete=false; } ; }, obj );
+				.setOnCompleteParam( tweenData )
+				.setOnComplete((object p) => { TweenData data = (TweenData)p; data.uiCard.transform.SetParent(data.parent); instance.incMoves(); instance.gameData.playFlipSound(); if(data.uiCard.card.value == 0) { instance.addScore(instance.gameData.foundationAcePoints, false); } else { instance.addScore(instance.gameData.foundationPoints, false); } if(data.last) {instance.gameData.isAutoComplete=false; } ; }, tweenData );
 		}
 		#region Hints
 		public void getHints()
@@ -2520,13 +2520,13 @@ namespace com.velvovik.solitaire
 		{
 			while (gameData.hintCards.Count > 0) 
 			{
-				UICard uiCardFrom = gameData.hintCards [0];
-				uiCardFrom.group.alpha = 1f;
+				UICard hintCard = gameData.hintCards [0];
+				hintCard.group.alpha = 1f;
 				gameData.hintCards.RemoveAt (0);
-				uiCardFrom.gameObject.SetActive (false);
+				hintCard.gameObject.SetActive (false);
 
-				uiCardFrom.card = null;
-				UICardManager.instance.addCard (uiCardFrom);
+				hintCard.card = null;
+				UICardManager.instance.addCard (hintCard);
 			}
 		}
 
@@ -2595,9 +2595,9 @@ namespace com.velvovik.solitaire
 				// The hint flight time scales with the distance as a fraction of the screen width
 				// and is capped at 0.5 s. For example, 100 px on a 1080 px screen gives 3 * 100 /
 				// 1080 ≈ 0.28 s.
-				float dt = 3f * (distance.magnitude / Screen.width);
+				float flightTime = 3f * (distance.magnitude / Screen.width);
 
-				LeanTween.move (firstUI.gameObject, endPosition, Mathf.Min (dt, 0.5f))
+				LeanTween.move (firstUI.gameObject, endPosition, Mathf.Min (flightTime, 0.5f))
 					.setOnStart (delegate {
 					}
 				).setOnComplete (delegate {
@@ -2743,7 +2743,7 @@ namespace com.velvovik.solitaire
 		{
 			ThemeData theme = ThemeLoader.instance.getTheme (name);
 
-			IDictionary<string, object> winData = (theme.winAnimsUnlocked()) as IDictionary<string, object>;
+			IDictionary<string, object> winData = theme.winAnimsUnlocked();
 			if (winData == null) 
 			{
 				this.doDefaultAnim ();
@@ -2812,8 +2812,8 @@ namespace com.velvovik.solitaire
 						float t = spiroTime + spiroTimeOffset * count;
 
 						Vector3 savePos = card.transform.localPosition;
-						float x = (float)this.spiroX(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset) * spiroScale;
-						float y = (float)this.spiroY(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset) * spiroScale;
+						float x = this.spiroX(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset) * spiroScale;
+						float y = this.spiroY(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset) * spiroScale;
 						// The local position is set only to read the matching world position for
 						// the tween target, then restored before the card moves.
 						card.transform.localPosition = new Vector3(x,y,0);
@@ -2861,8 +2861,8 @@ namespace com.velvovik.solitaire
 				
 				
 				float t = spiroTime + spiroTimeOffset * i;
-				float x = (float)this.spiroX(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset) * spiroScale;
-				float y = (float)this.spiroY(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset)* spiroScale;
+				float x = this.spiroX(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset) * spiroScale;
+				float y = this.spiroY(t, this.spiroOuterRadios, this.spiroInnerRadius, this.spiroOffset)* spiroScale;
 				card.transform.localPosition = new Vector3(x,y,0);
 			}
 		}
@@ -3000,7 +3000,7 @@ namespace com.velvovik.solitaire
 
 						// The delay counts down by 0.01 s per card from 0.52 s, so the
 						// highest-ranked cards leave first.
-						this.tweenEndSpread(card.data, ((float)delay * 0.01f) );
+						this.tweenEndSpread(card.data, (delay * 0.01f) );
 						
 						cards.Add(card);
 
@@ -3089,20 +3089,20 @@ namespace com.velvovik.solitaire
 		/// Tweens card to be a final spread win animation.
 		/// </summary>
 		/// <param name="uiCard">UI card.</param>
-		public void tweenFinalCardSpread1(TweenData obj)
+		public void tweenFinalCardSpread1(TweenData tweenData)
 		{
-			obj.uiCard.transform.position = obj.startPosition;
+			tweenData.uiCard.transform.position = tweenData.startPosition;
 			float spin = UnityEngine.Random.Range (-180, 179);
 
-			LeanTween.moveLocal(obj.uiCard.gameObject, obj.randomPosition, 1.2f)
+			LeanTween.moveLocal(tweenData.uiCard.gameObject, tweenData.randomPosition, 1.2f)
 				.setEase (LeanTweenType.easeInCubic)
 				.setDelay(0.5f)
-				.setOnUpdateParam(obj)
+				.setOnUpdateParam(tweenData)
 				.setOnUpdate((float value, object p) => { 
 				TweenData d = (TweenData)p; 
 			});
 
-			LeanTween.rotate(obj.uiCard.gameObject, new Vector3(0f, 0f, spin), 1.2f)
+			LeanTween.rotate(tweenData.uiCard.gameObject, new Vector3(0f, 0f, spin), 1.2f)
 				.setEase (LeanTweenType.easeInCubic)
 				.setDelay(0.5f);
 		}
@@ -3111,52 +3111,52 @@ namespace com.velvovik.solitaire
 		/// <summary>
 		/// Tweens card to be a final spread win animation.
 		/// </summary>
-		public void tweenFinalCardSpread2(TweenData obj)
+		public void tweenFinalCardSpread2(TweenData tweenData)
 		{
-			LeanTween.moveLocal(obj.uiCard.gameObject, obj.midPosition, 0.7f).setEase (LeanTweenType.easeInCubic).setDelay(0.5f).setOnComplete((object p) => { 
+			LeanTween.moveLocal(tweenData.uiCard.gameObject, tweenData.midPosition, 0.7f).setEase (LeanTweenType.easeInCubic).setDelay(0.5f).setOnComplete((object p) => { 
 
 				TweenData d = (TweenData)p; 
 
 				instance.tweenEndSpread(d);
 			}
-			, obj);
+			, tweenData);
 
-			LeanTween.rotate(obj.uiCard.gameObject, new Vector3 (0f, 0f, 0f), 0.7f).setEase (LeanTweenType.easeInCubic).setDelay(0.5f);
+			LeanTween.rotate(tweenData.uiCard.gameObject, new Vector3 (0f, 0f, 0f), 0.7f).setEase (LeanTweenType.easeInCubic).setDelay(0.5f);
 		}
 
 		/// <summary>
 		/// Tweens card to be a final spread win animation.
 		/// </summary>
 		/// <param name="uiCard">UI card.</param>
-		public void tweenEndSpread(TweenData obj, float delay = 0.5f)
+		public void tweenEndSpread(TweenData tweenData, float delay = 0.5f)
 		{
 			// The card first goes 320 units to the right of the deck, then slides onto it, face
 			// down.
-			Vector3 savePos = obj.endPosition + new Vector3 (320, 0f, 0f);
+			Vector3 besideDeckPosition = tweenData.endPosition + new Vector3 (320, 0f, 0f);
 
-			LeanTween.move( obj.uiCard.gameObject, savePos, 0.3f ).setEase (LeanTweenType.easeInCubic).setDelay(delay)
+			LeanTween.move( tweenData.uiCard.gameObject, besideDeckPosition, 0.3f ).setEase (LeanTweenType.easeInCubic).setDelay(delay)
 				.setOnComplete((object p) => { 
 					TweenData d = (TweenData)p; 
 					
 					instance.tweenEndSpread2(d);
 				}
-			, obj);
+			, tweenData);
 		}
 
 		
-		public void tweenEndSpread2(TweenData obj)
+		public void tweenEndSpread2(TweenData tweenData)
 		{
-			obj.uiCard.card.visible = false;
-			obj.uiCard.bindUI (false);
+			tweenData.uiCard.card.visible = false;
+			tweenData.uiCard.bindUI (false);
 			
-			LeanTween.move( obj.uiCard.gameObject, obj.endPosition, 0.3f ).setEase (LeanTweenType.easeInCubic).setDelay(0.5f)
+			LeanTween.move( tweenData.uiCard.gameObject, tweenData.endPosition, 0.3f ).setEase (LeanTweenType.easeInCubic).setDelay(0.5f)
 				.setOnComplete((object p) => { 
 				TweenData d = (TweenData)p; 
 				
 				// The card goes back to the card pool once its final tween completes.
 				UICardManager.instance.addCard(d.uiCard);
 			}
-			, obj);
+			, tweenData);
 		}
 		#endregion
 
