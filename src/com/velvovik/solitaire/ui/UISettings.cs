@@ -149,7 +149,7 @@ namespace com.velvovik.solitaire.ui
 
 				// Height divided by width, so a taller phone gives a larger value. A 1080 x 2340
 				// screen gives about 2.17, which is above 2.1 and takes the branch below.
-				double aspectRatio = (double)1.0 * (double)Screen.height / (double)Screen.width;
+				double aspectRatio = 1.0 * Screen.height / Screen.width;
 				
 				if (aspectRatio > 2.1)
 				{
