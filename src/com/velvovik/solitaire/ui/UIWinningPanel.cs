@@ -71,12 +71,12 @@ namespace com.velvovik.solitaire.ui
                 float width = 413;
                 // Top offset derived from a 413-wide panel and the 0.7 scale: (320 - 206.5 - 90) /
                 // 0.7 is about 33.6.
-                float h = (320 - width / 2 - 90) / 0.7f;
-                float v = 120;
+                float topOffset = (320 - width / 2 - 90) / 0.7f;
+                float bottomOffset = 120;
 
                 // Y position
-                rect.offsetMax = new Vector2(rect.offsetMax.x, h);
-                rect.offsetMin = new Vector2(rect.offsetMin.x, -v);
+                rect.offsetMax = new Vector2(rect.offsetMax.x, topOffset);
+                rect.offsetMin = new Vector2(rect.offsetMin.x, -bottomOffset);
                 
                 // Lifts the title by 50 to match the 0.7 scale that showGameOver applies to it on
                 // these devices.
@@ -102,9 +102,9 @@ namespace com.velvovik.solitaire.ui
                     var rect = panel.GetComponent<RectTransform>();
                     rect.offsetMin = new Vector2(rect.offsetMin.x, 0);
 
-                    var pos2 = bottomPanel.transform.position;
-                    pos2.y = 0;
-                    bottomPanel.transform.position = pos2;                                        
+                    var bottomPanelPos = bottomPanel.transform.position;
+                    bottomPanelPos.y = 0;
+                    bottomPanel.transform.position = bottomPanelPos;                                        
                 }
             }
 
