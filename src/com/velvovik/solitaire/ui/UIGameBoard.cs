@@ -190,10 +190,10 @@ namespace com.velvovik.solitaire.ui
 					screenWidth = Screen.height;
 				}
 
-				// Scale factor against a 640-unit reference height; on a 1280-high screen offset
+				// Scale factor against a 640-unit reference height; on a 1280-high screen heightScale
 				// is 2 and landscapeOffset becomes 140, truncated to a whole pixel.
-				float offset = screenHeight/640;
-				landscapeOffset = (int)(70*offset);
+				float heightScale = screenHeight/640;
+				landscapeOffset = (int)(70*heightScale);
 				Debug.Log("Width: "+screenWidth+", "+screenHeight);
 				Debug.Log ("landscapeOffset: "+landscapeOffset);
 
@@ -887,9 +887,9 @@ namespace com.velvovik.solitaire.ui
 				};
 
 				if(!Utils.isPhone){
-					popup.scale = (double)(MainGame.UIScalePopup.x);
+					popup.scale = MainGame.UIScalePopup.x;
 				}else{
-					popup.scale = (double)(MainGame.instance.mainCanvas.scaleFactor);
+					popup.scale = MainGame.instance.mainCanvas.scaleFactor;
 				}
 
 				// Deep-link popups are centred on screen with a full-screen shield behind them.
@@ -899,7 +899,7 @@ namespace com.velvovik.solitaire.ui
 				crmShield.gameObject.SetActive(true);
 				// The shield is raised to the top screen edge and made 1138 square to cover the
 				// board.
-				crmShield.transform.position = new Vector3(0, (int)Screen.height ,0);
+				crmShield.transform.position = new Vector3(0, Screen.height ,0);
 				crmShield.rectTransform.sizeDelta = new Vector3(1138, 1138);
 				if(crmShield.GetComponent<Button>()){
 					crmShield.GetComponent<Button>().enabled = false;}
@@ -936,7 +936,7 @@ namespace com.velvovik.solitaire.ui
 					// Scales the popup so its width matches the given width in canvas units times
 					// the canvas factor; with width 200, factor 2 and a 400-wide popup the scale
 					// is 1, set after resetting to 1 so popup.width is unscaled.
-					popup.scale = (double)(width * MainGame.instance.mainCanvas.scaleFactor / popup.width);
+					popup.scale = width * MainGame.instance.mainCanvas.scaleFactor / popup.width;
 
 					Debug.Log("popup.scale: " + popup.scale);
 				}
