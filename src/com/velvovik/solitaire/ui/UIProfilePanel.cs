@@ -40,26 +40,25 @@ namespace com.velvovik.solitaire.ui {
 			// -1 marks "no count-up tween running"; coinCountUp checks it before cancelling.
 			this.tweenCoinCountUpID = -1;
 			if (!Utils.isPhone) {
-				RectTransform component = this.panel.GetComponent<RectTransform> ();
+				RectTransform panelRect = this.panel.GetComponent<RectTransform> ();
 				this.panel.transform.localScale = MainGame.UIScale;
 				this.ad.transform.localScale = new Vector3 (MainGame.UIScale.x, 1f, 1f);
 				this.ad.GetComponent<RectTransform> ().sizeDelta = new Vector3 (640f, 90f);
-				float num = 413f;
+				float panelHeight = 413f;
 				// Top offset so the 413-unit panel sits below the 90-unit ad strip once the grid
 				// is scaled to 0.7: (320 - 206.5 - 90) / 0.7 = 23.5 / 0.7, about 33.6.
-				float num2 = (320f - num / 2f - 90f) / 0.7f;
-				float num3 = 120f;
-				component.offsetMax = new Vector2 (component.offsetMax.x, num2);
-				component.offsetMin = new Vector2 (component.offsetMin.x, -num3);
+				float topOffset = (320f - panelHeight / 2f - 90f) / 0.7f;
+				float bottomOffset = 120f;
+				panelRect.offsetMax = new Vector2 (panelRect.offsetMax.x, topOffset);
+				panelRect.offsetMin = new Vector2 (panelRect.offsetMin.x, -bottomOffset);
 				this.containerGrid.transform.localScale = new Vector3 (0.7f, 0.7f, 0.7f);
-				RectTransform component2 = this.coinStoreButton.GetComponent<RectTransform> ();
-				component2.localPosition = new Vector3 (0f, -310f, 0f);
+				this.coinStoreButton.GetComponent<RectTransform> ().localPosition = new Vector3 (0f, -310f, 0f);
 			} else {
 				// Height over width, e.g. 2340 / 1080 = 2.17, so tall phones above 2.1 get the
 				// panel moved down to y = -100.
-				double num4 = 1.0 * (double)Screen.height / (1.0 * (double)Screen.width);
-				Debug.Log ("screenRatio: " + num4);
-				if (num4 > 2.1) {
+				double screenRatio = 1.0 * Screen.height / (1.0 * Screen.width);
+				Debug.Log ("screenRatio: " + screenRatio);
+				if (screenRatio > 2.1) {
 					Debug.Log ("adjust position");
 					Vector3 localPosition = this.panel.transform.localPosition;
 					localPosition.y = -100f;
@@ -94,7 +93,6 @@ namespace com.velvovik.solitaire.ui {
 		/// </summary>
 		public void boxLoopUp () {
 			LeanTween.value (this.storeImage.gameObject, delegate (float value, object e) {
-				GameObject gameObject = (GameObject)e;
 				this.storeImage.gameObject.transform.localScale = new Vector3 (value, value, value);
 			}, 1f, 1.1f, 0.75f).setOnComplete (delegate () {
 				this.boxLoopDown ();
@@ -102,7 +100,6 @@ namespace com.velvovik.solitaire.ui {
 		}
 		public void boxLoopDown () {
 			LeanTween.value (this.storeImage.gameObject, delegate (float value, object e) {
-				GameObject gameObject = (GameObject)e;
 				this.storeImage.gameObject.transform.localScale = new Vector3 (value, value, value);
 			}, 1.1f, 1f, 0.5f).setOnComplete (delegate () {
 				this.boxLoopUp ();
@@ -209,28 +206,28 @@ namespace com.velvovik.solitaire.ui {
 		/// the prefab fails to load, callback is never called.
 		/// </summary>
 		public void playCoinAnim (GameObject goCoinStart, Action callback) {
-			float num = 0.5f;
-			Vector3 position = goCoinStart.transform.position;
-			Vector3 position2 = this.coinImage.transform.position;
-			Vector3 vector = new Vector3 (0.4f, 0.4f, 0.4f);
-			GameObject gameObject = Resources.Load ("prefabs/CoinCanvasAnim") as GameObject;
-			if (gameObject == null) {
+			float duration = 0.5f;
+			Vector3 startPosition = goCoinStart.transform.position;
+			Vector3 targetPosition = this.coinImage.transform.position;
+			Vector3 targetScale = new Vector3 (0.4f, 0.4f, 0.4f);
+			GameObject coinPrefab = Resources.Load ("prefabs/CoinCanvasAnim") as GameObject;
+			if (coinPrefab == null) {
 				return;
 			}
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject> (gameObject);
-			gameObject2.transform.SetParent (this.panel.transform);
-			gameObject2.transform.position = position;
-			gameObject2.transform.localScale = new Vector3 (1f, 1f, 1f);
+			GameObject coin = UnityEngine.Object.Instantiate<GameObject> (coinPrefab);
+			coin.transform.SetParent (this.panel.transform);
+			coin.transform.position = startPosition;
+			coin.transform.localScale = new Vector3 (1f, 1f, 1f);
 			if (SolitairePrefs.playSounds) {
 				MainGame.instance.soundManager.coinGain.Play ();
 			}
-			LeanTween.scale (gameObject2, vector, num).setEase (LeanTweenType.easeOutQuad);
-			LeanTween.move (gameObject2, position2, num).setEase (LeanTweenType.easeOutQuad).setOnCompleteParam (gameObject2).setOnComplete (delegate (object go) {
+			LeanTween.scale (coin, targetScale, duration).setEase (LeanTweenType.easeOutQuad);
+			LeanTween.move (coin, targetPosition, duration).setEase (LeanTweenType.easeOutQuad).setOnCompleteParam (coin).setOnComplete (delegate (object go) {
 				UnityEngine.Object.DestroyImmediate ((GameObject)go);
 				if (callback != null) {
 					callback ();
 				}
-			}, gameObject2);
+			}, coin);
 		}
 		/// <summary>
 		/// Adds coinsEarned to UserState.coins at once, then only animates the label from the old
@@ -246,19 +243,19 @@ namespace com.velvovik.solitaire.ui {
 				this.tweenCoinCountUpID = -1;
 			}
 			float fDuration = 0.2f;
-			int coins = UserState.coins;
+			int oldCoins = UserState.coins;
 			UserState.coins += coinsEarned;
 			AchievementManager.instance.coinsEarnt (coinsEarned);
 			this.coins.text = UserState.coins.ToString ();
 			// The id is kept so the next call can cancel this tween before it writes a stale total
 			// over the label.
-			this.tweenCoinCountUpID = LeanTween.value ((float)coins, (float)(coins + coinsEarned), fDuration).setOnUpdate (delegate (float val) {
+			this.tweenCoinCountUpID = LeanTween.value (oldCoins, oldCoins + coinsEarned, fDuration).setOnUpdate (delegate (float val) {
 				this.coins.text = GameDictionary.instance.getKey ("TEXT_PROFILE_COINS") + " " + ((int)val).ToString ();
 			}).id;
-			Vector3 vector = new Vector3 (this.baseCoinScale.x * 1.5f, this.baseCoinScale.y * 1.5f, this.baseCoinScale.z * 1.5f);
+			Vector3 pulseScale = new Vector3 (this.baseCoinScale.x * 1.5f, this.baseCoinScale.y * 1.5f, this.baseCoinScale.z * 1.5f);
 			// Grows to 1.5x in 0.2 s, then shrinks back in 0.2 s and rebinds the UI with the
 			// formatted total.
-			LeanTween.scale (this.coinImage, vector, fDuration).setEase (LeanTweenType.linear).setOnComplete (delegate () {
+			LeanTween.scale (this.coinImage, pulseScale, fDuration).setEase (LeanTweenType.linear).setOnComplete (delegate () {
 				LeanTween.scale (this.coinImage, this.baseCoinScale, fDuration).setEase (LeanTweenType.linear);
 				this.BindUI ();
 			});
