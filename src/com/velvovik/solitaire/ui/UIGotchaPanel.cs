@@ -48,11 +48,11 @@ namespace com.velvovik.solitaire.ui {
 
 				// With margin 413 this gives ((320 - 206.5) - 90) / 0.7, about 33.6, used as the
 				// top offset; the bottom offset is -120.
-				float offsetMin = ((320f  - margin / 2f) - 90f) / 0.7f;
-				float offsetMax = 120;
+				float topOffset = ((320f  - margin / 2f) - 90f) / 0.7f;
+				float bottomOffset = 120;
  
-				dialogRT.offsetMax = new Vector2(dialogRT.offsetMax.x, offsetMin);
-				dialogRT.offsetMin = new Vector2(dialogRT.offsetMin.x, -offsetMax);
+				dialogRT.offsetMax = new Vector2(dialogRT.offsetMax.x, topOffset);
+				dialogRT.offsetMin = new Vector2(dialogRT.offsetMin.x, -bottomOffset);
 			}
 		}
 		
