@@ -296,12 +296,11 @@ namespace com.velvovik.solitaire.ui
 		/// </summary>
 		private void trackEvent(string selection)
 		{
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary.Add("item_id", "UI_CLICK_" + selection);
-			dictionary.Add("room_id", 0);
-			dictionary.Add("level_cd", 0);
-			Dictionary<string, object> value = dictionary;
-			SolitaireClient.instance.TrackEvent("APP_ITEM_CLICKED", value);
+			Dictionary<string, object> eventData = new Dictionary<string, object>();
+			eventData.Add("item_id", "UI_CLICK_" + selection);
+			eventData.Add("room_id", 0);
+			eventData.Add("level_cd", 0);
+			SolitaireClient.instance.TrackEvent("APP_ITEM_CLICKED", eventData);
 		}
 	}
 }
