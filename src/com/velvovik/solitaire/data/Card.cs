@@ -63,16 +63,16 @@ namespace com.velvovik.solitaire.data {
 			switch( suit )
 			{
 			case 'c':
-				_suit = 1;
+				_suit = (int)SUITS.CLUBS;
 				break;
 			case 'd':
-				_suit = 3;
+				_suit = (int)SUITS.DIAMONDS;
 				break;
 			case 'h':
-				_suit = 2;
+				_suit = (int)SUITS.HEARTS;
 				break;
 			case 's':
-				_suit = 0;
+				_suit = (int)SUITS.SPADES;
 				break;
 			}
 
