@@ -170,8 +170,8 @@ namespace com.velvovik.soliatire {
 
 		private void OnConnectionStatusChanged(object sender, EventArgs e)
 		{
-			var ee = (ConnectionStatusEventArgs)e;
-			this._connected = ee.ConnectionAvailable;
+			var statusArgs = (ConnectionStatusEventArgs)e;
+			this._connected = statusArgs.ConnectionAvailable;
 			if (this.connectionChanged != null)
 				this.connectionChanged ();
 		}

@@ -208,8 +208,7 @@ namespace com.velvovik.solitaire
 			{
 				// Loads from bytes read through getData, so a successful load also refreshes
 				// daysTouched.
-				AssetBundle ret = AssetBundle.LoadFromMemory(getData(name));
-				return ret;
+				return AssetBundle.LoadFromMemory(getData(name));
 			}
 			return null;
 		}

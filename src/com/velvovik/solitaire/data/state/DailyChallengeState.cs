@@ -148,8 +148,7 @@ namespace com.velvovik.solitaire.data.state
 		{
 			get 
 			{
-				IDictionary<string, object> _config = SolitaireClient.instance.config;
-				return (_config["dailyChallenge"] as IDictionary<string, object>);
+				return (SolitaireClient.instance.config["dailyChallenge"] as IDictionary<string, object>);
 			}
 		}
 
