@@ -686,11 +686,10 @@ namespace com.velvovik.solitaire.ui {
                                 for(int i = 0; i < unlocks.Count; i++) {
                                         int index;
                                         IDictionary<string, object> item = itemSorted[i] as Dictionary<string, object>;
-                                        GameObject obj = Instantiate(Resources.Load("prefabs/ThemeItem")) as GameObject;
-                                        UIThemeIcon icon = obj.GetComponent<UIThemeIcon>();
-                                        icons.Add(icon);
-                                        obj.transform.SetParent(container.transform);
-                                        obj.transform.localScale = Vector3.one;
+                                        GameObject itemObject = Instantiate(Resources.Load("prefabs/ThemeItem")) as GameObject;
+                                        icons.Add(itemObject.GetComponent<UIThemeIcon>());
+                                        itemObject.transform.SetParent(container.transform);
+                                        itemObject.transform.localScale = Vector3.one;
 
                                         // icons[i] is the icon just added, because clearIcons
                                         // emptied the list at the top of this method.
