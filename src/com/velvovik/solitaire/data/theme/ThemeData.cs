@@ -149,7 +149,7 @@ namespace com.velvovik.solitaire.data.theme
 		{			
 			// Worked example: 512 of 2048 bytes gives 0.25. A length of 0 gives NaN or infinity
 			// rather than an exception.
-			progression = (float)downloaded/(float)length;
+			progression = (float)downloaded/length;
 		}
 
 		/// <summary>
