@@ -64,7 +64,7 @@ public class SolitaireAdManager
     /// Coin bonus amount, not a flag. Nonzero selects the 4x unit in showVideoAd, and a value above
     /// zero grants that amount in processReward.
     /// </summary>
-    private int isCoinBonus;
+    private int coinBonusAmount;
 	public string playedAdUnit;
 
 	private bool doShowIntersitial;
@@ -313,7 +313,7 @@ public class SolitaireAdManager
 		Debug.Log ("Show Video Ad");
 
 		isChallengeReplay = challengeReplay;
-        isCoinBonus = coinBonus;
+        coinBonusAmount = coinBonus;
 
 		shouldReward = false;
 
@@ -334,7 +334,7 @@ public class SolitaireAdManager
 				// The readiness flag is consumed whether or not the ad plays. It only comes back
 				// through videoRewardLoaded after the re-request in onRewardedVideoClosedEvent.
 				videoAdReadyChallenge = false;
-			} else if (isCoinBonus != 0) {
+			} else if (coinBonusAmount != 0) {
 				isReady = videoAdReady4x;
 				playedAdUnit = reward4XUnit;
 				videoAdReady4x = false;
@@ -369,10 +369,9 @@ public class SolitaireAdManager
 		closeTimer = LeanTween.delayedCall(MainGame.instance.gameObject, 5.0f, MainGame.instance.closeVideoAdShield);
 		InterstitialCompatibilityPlugin.InterstitialCompat();
 		MoPub.showRewardedVideo (playedAdUnit);
-		DateTime now = DateTime.UtcNow;
 		// Example: with interstitialDelay 60, a video shown at t=1000 blocks interstitials until
 		// t=1060.
-		adDelay = now.AddSeconds(AdConfig.interstitialDelay).ToEpochSeconds();
+		adDelay = DateTime.UtcNow.AddSeconds(AdConfig.interstitialDelay).ToEpochSeconds();
 		AchievementManager.instance.viewAdvert();
 	}
 
@@ -431,26 +430,26 @@ public class SolitaireAdManager
 	void processReward()
 	{
 		Debug.Log ("processReward");
-		if (isCoinBonus > 0) {
+		if (coinBonusAmount > 0) {
 			Debug.Log ("onRewardedVideoReceivedRewardEvent: Coins");
 
 			Dictionary<string, object> itemDictionary = new Dictionary<string, object> ();
 			itemDictionary ["item_id"] = adReason;
 			itemDictionary ["event_unix_tm"] = DateTime.UtcNow.ToEpochSeconds();
 			itemDictionary ["round_id"] = UserState.gamesPlayed;
-			itemDictionary ["amount"] = isCoinBonus;
+			itemDictionary ["amount"] = coinBonusAmount;
 			itemDictionary ["currency_cd"] = "coins";
 			itemDictionary ["completion"] = "success";
 			// hc_bal reports the balance after the grant, but the coins themselves are added by
 			// showCoinGain.
-			itemDictionary ["hc_bal"] = UserState.coins + isCoinBonus;
+			itemDictionary ["hc_bal"] = UserState.coins + coinBonusAmount;
 
 			Facebook.Unity.FB.LogAppEvent("RewardCoins", null, itemDictionary);
 
 			SolitaireClient.instance.TrackEvent ("GAME_BONUS", itemDictionary);
 
-			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "coins", isCoinBonus, "ad", "videoAd");
-			MainGame.instance.gameBoard.showCoinGain (isCoinBonus);
+			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "coins", coinBonusAmount, "ad", "videoAd");
+			MainGame.instance.gameBoard.showCoinGain (coinBonusAmount);
         } else if (isChallengeReplay) {
 			Debug.Log ("onRewardedVideoReceivedRewardEvent: challenge");
 
