@@ -108,8 +108,7 @@ namespace com.velvovik.solitaire.ui
 
                 // A null entry means no unlock is stored for this theme name, so it keeps the
                 // locked icon and the lock image.
-                var hashtable = ThemeUnlockState.getThemeUnlock(theme.name);
-                if (hashtable == null)
+                if (ThemeUnlockState.getThemeUnlock(theme.name) == null)
                 {
                     themeIcon.sprite = theme.lockedIcon;
                 }
