@@ -16,29 +16,29 @@ namespace com.velvovik.solitaire.ui {
 		// Use this for initialization
 		void Start () {
 			if(!Utils.isPhone){
-				RectTransform t = panel.GetComponent<RectTransform> ();
+				RectTransform panelRect = panel.GetComponent<RectTransform> ();
 				panel.transform.localScale = MainGame.UIScale;
 				ad.transform.localScale = new Vector3(MainGame.UIScale.x, 1f, 1f);
 				ad.GetComponent<RectTransform>().sizeDelta = new Vector3(640f,90f);
-				float adHeight = 413f;
-				// With adHeight 413 this gives (320 - 206.5 - 90) / 0.7 = 33.57, the top offset on
+				float contentHeight = 413f;
+				// With contentHeight 413 this gives (320 - 206.5 - 90) / 0.7 = 33.57, the top offset on
 				// non-phone layouts.
-				float returnHeight = ((320f - adHeight/2f - 90f)/0.7f);
-				float scoreHeight = 120f;
-				t.offsetMax = new Vector2(t.offsetMax.x, returnHeight);
-				t.offsetMin = new Vector2(t.offsetMin.x, -scoreHeight);
+				float topOffset = ((320f - contentHeight/2f - 90f)/0.7f);
+				float bottomMargin = 120f;
+				panelRect.offsetMax = new Vector2(panelRect.offsetMax.x, topOffset);
+				panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, -bottomMargin);
 			}else{
-				double ratio = ((double)Screen.height/(double)Screen.width);
-				Debug.Log("screenRatio: "+ratio);
+				double screenRatio = ((double)Screen.height/Screen.width);
+				Debug.Log("screenRatio: "+screenRatio);
 				// Tall phones with height over 2.1 times the width move the panel down by 100 and
 				// pin its bottom offset to 0.
-				if(ratio > 2.1){
+				if(screenRatio > 2.1){
 					Debug.Log("adjust position");
 					Vector3 pos = panel.transform.localPosition;
 					pos.y = -100f;
 					panel.transform.localPosition = pos;
-					RectTransform t = panel.GetComponent<RectTransform> ();
-					t.offsetMin = new Vector2(t.offsetMin.x, 0);
+					RectTransform panelRect = panel.GetComponent<RectTransform> ();
+					panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, 0);
 				}
 			}
 		}
@@ -86,8 +86,7 @@ namespace com.velvovik.solitaire.ui {
 			// Buttons follow displayOrder, not the index order used for theme switching.
 			for(int i=0; i<ThemeLoader.instance.getThemeByDisplayOrder.Count; i++) {
 				data.theme.ThemeData theme = ThemeLoader.instance.getThemeByDisplayOrder[i];
-				GameObject themeBtnObj = Resources.Load("prefabs/ThemeButton") as GameObject;
-				GameObject themeBtnInst = Instantiate(themeBtnObj);
+				GameObject themeBtnInst = Instantiate(Resources.Load("prefabs/ThemeButton") as GameObject);
 				UIThemeSelectBrn themeBtn = themeBtnInst.GetComponent<UIThemeSelectBrn>();
 				themeBtn.init (theme);
 				themeBtn.transform.SetParent (container.transform);
