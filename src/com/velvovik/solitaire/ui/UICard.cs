@@ -106,8 +106,7 @@ namespace com.velvovik.solitaire.ui
 		{
 			for (int i = 0; i < base.transform.childCount; i++)
 			{
-				Transform child = base.transform.GetChild(i);
-				if (child.gameObject.GetComponent<UICard>() != null)
+				if (base.transform.GetChild(i).gameObject.GetComponent<UICard>() != null)
 				{
 					return true;
 				}
@@ -119,11 +118,10 @@ namespace com.velvovik.solitaire.ui
 		{
 			for (int i = 0; i < base.transform.childCount; i++)
 			{
-				Transform child = base.transform.GetChild(i);
-				UICard component = child.gameObject.GetComponent<UICard>();
-				if (component != null)
+				UICard childCard = base.transform.GetChild(i).gameObject.GetComponent<UICard>();
+				if (childCard != null)
 				{
-					return component;
+					return childCard;
 				}
 			}
 			return null;
@@ -208,8 +206,8 @@ namespace com.velvovik.solitaire.ui
 			{
 				isDragged = false;
 				base.transform.position = Input.mousePosition - dragOffset;
-				UICardCollection uICardCollection = MainGame.instance.gameBoard.dragCompleted(this);
-				if (uICardCollection == null)
+				UICardCollection dropTarget = MainGame.instance.gameBoard.dragCompleted(this);
+				if (dropTarget == null)
 				{
 					// A drop on no valid pile tweens the card back to its start position and
 					// original parent.
@@ -221,7 +219,7 @@ namespace com.velvovik.solitaire.ui
 				}
 				else
 				{
-					moveToNewOwner(uICardCollection, true);
+					moveToNewOwner(dropTarget, true);
 				}
 			}
 		}
@@ -262,8 +260,8 @@ namespace com.velvovik.solitaire.ui
 			{
 				MainGame.instance.gameData.isGameActive = true;
 				MainGame.instance.cancelHints();
-				UICardCollection uICardCollection = MainGame.instance.gameBoard.cardClicked(this);
-				if (uICardCollection == null)
+				UICardCollection target = MainGame.instance.gameBoard.cardClicked(this);
+				if (target == null)
 				{
 					MainGame.instance.gameData.playWrongSound();
 					float delay = 0.04f;
@@ -320,7 +318,7 @@ namespace com.velvovik.solitaire.ui
 				}
 				else
 				{
-					moveToNewOwner(uICardCollection);
+					moveToNewOwner(target);
 				}
 			}
 		}
@@ -342,14 +340,14 @@ namespace com.velvovik.solitaire.ui
 		{
 			// The source pile is captured before removal; removeCards splits off this card and
 			// every card stacked above it, which all move together.
-			UICardCollection uiCardCollection = owner;
-			List<UICard> cards = uiCardCollection.removeCards(this);
+			UICardCollection source = owner;
+			List<UICard> cards = source.removeCards(this);
 			// Input stays blocked until the move settles: the tween completion re-enables it when
 			// animating, otherwise it is re-enabled further down in this method.
 			canClick = false;
 			HistoryEvent historyEvent = new HistoryEvent();
 			historyEvent.type = "move";
-			historyEvent.oldOwner = uiCardCollection;
+			historyEvent.oldOwner = source;
 			historyEvent.newOwner = newOwner;
 			// The score before any points from this move, so undo can restore it; newPosition is
 			// the destination count before the cards are added, i.e. the index the first moved
@@ -357,29 +355,29 @@ namespace com.velvovik.solitaire.ui
 			historyEvent.oldScore = MainGame.instance.gameData.score;
 			historyEvent.newPosition = newOwner.uiCards.Count;
 			historyEvent.turned = false;
-			bool flag = false;
+			bool turnsCard = false;
 			// If the card left on top of the source pile is face down, it will be turned over by
 			// this move; that is recorded for undo and earns movePoints below.
-			if (uiCardCollection.uiCards.Count > 0)
+			if (source.uiCards.Count > 0)
 			{
-				int index = uiCardCollection.uiCards.Count - 1;
-				if (!uiCardCollection.uiCards[index].card.visible)
+				int topIndex = source.uiCards.Count - 1;
+				if (!source.uiCards[topIndex].card.visible)
 				{
-					flag = true;
+					turnsCard = true;
 					historyEvent.turned = true;
 				}
 			}
 			// Scoring branches are exclusive and checked in order: leaving a foundation, entering
 			// one, leaving the waste, then uncovering a face-down card. Foundation-to-foundation
 			// scores nothing.
-			if (uiCardCollection.isFoundation)
+			if (source.isFoundation)
 			{
 				if (!newOwner.isFoundation)
 				{
 					MainGame.instance.addScore(MainGame.instance.gameData.undoFoundationPoints, true);
 				}
 			}
-			else if (newOwner.isFoundation && !uiCardCollection.isFoundation)
+			else if (newOwner.isFoundation && !source.isFoundation)
 			{
 				// A card value of 0 is scored as an ace with foundationAcePoints.
 				if (card.value == 0)
@@ -391,11 +389,11 @@ namespace com.velvovik.solitaire.ui
 					MainGame.instance.addScore(MainGame.instance.gameData.foundationPoints, true);
 				}
 			}
-			else if (uiCardCollection.isWaste)
+			else if (source.isWaste)
 			{
 				MainGame.instance.addScore(MainGame.instance.gameData.moveTurnedPoints, true);
 			}
-			else if (flag)
+			else if (turnsCard)
 			{
 				MainGame.instance.addScore(MainGame.instance.gameData.movePoints, true);
 			}
@@ -409,13 +407,13 @@ namespace com.velvovik.solitaire.ui
 			{
 				for (int k = 0; k < cards.Count; k++)
 				{
-					UICard uICard2 = cards[k];
+					UICard movedCard = cards[k];
 					// Start positions are taken before addCards reparents the cards, and end
 					// positions after bindUI lays them out; swapping this order would make both
 					// positions equal.
-					uICard2.data.oldOwner = uiCardCollection.gameObject;
-					uICard2.data.parent = uICard2.transform.parent;
-					uICard2.data.startPosition = uICard2.transform.position;
+					movedCard.data.oldOwner = source.gameObject;
+					movedCard.data.parent = movedCard.transform.parent;
+					movedCard.data.startPosition = movedCard.transform.position;
 				}
 				newOwner.addCards(cards);
 				MainGame.instance.gameBoard.bindUI(false);
@@ -423,25 +421,25 @@ namespace com.velvovik.solitaire.ui
 				{
 					for (int l = 0; l < cards.Count; l++)
 					{
-						UICard uICard3 = cards[l];
-						uICard3.data.parent = uICard3.transform.parent;
-						uICard3.data.endPosition = uICard3.transform.position;
+						UICard movedCard = cards[l];
+						movedCard.data.parent = movedCard.transform.parent;
+						movedCard.data.endPosition = movedCard.transform.position;
 					}
 					for (int m = 0; m < cards.Count; m++)
 					{
-						UICard uICard4 = cards[m];
+						UICard movedCard = cards[m];
 						// During flight each card sits on cardLayer; the tween completion puts it
 						// back under the parent recorded above.
-						uICard4.transform.SetParent(MainGame.instance.gameBoard.cardLayer.transform);
+						movedCard.transform.SetParent(MainGame.instance.gameBoard.cardLayer.transform);
 						switch (SolitairePrefs.animationSpeed)
 						{
 						// Only FAST and NORMAL tween; with any other speed the card stays on
 						// cardLayer and canClick stays false.
 						case ANIM_SPEED.FAST:
-							tweenCard(uICard4.data);
+							tweenCard(movedCard.data);
 							break;
 						case ANIM_SPEED.NORMAL:
-							tweenCard(uICard4.data, 0, 0.4f);
+							tweenCard(movedCard.data, 0, 0.4f);
 							break;
 						}
 					}
@@ -450,18 +448,18 @@ namespace com.velvovik.solitaire.ui
 				{
 					for (int j = 0; j < cards.Count; j++)
 					{
-						UICard uICard = cards[j];
+						UICard movedCard = cards[j];
 						// With animation off there is no tween completion, so the uncovered card
 						// is flipped here; the deck is excluded so its face-down stock stays
 						// hidden.
-						if (uICard.data.oldOwner != null && uICard.data.oldOwner != MainGame.instance.gameBoard.uiDeck.gameObject && uICard.data.oldOwner.GetComponent<UICardCollection>().uiCards.Count > 0)
+						if (movedCard.data.oldOwner != null && movedCard.data.oldOwner != MainGame.instance.gameBoard.uiDeck.gameObject && movedCard.data.oldOwner.GetComponent<UICardCollection>().uiCards.Count > 0)
 						{
-							uiCardCollection = uICard.data.oldOwner.GetComponent<UICardCollection>();
-							int index2 = uiCardCollection.uiCards.Count - 1;
-							if (!uiCardCollection.uiCards[index2].card.visible)
+							source = movedCard.data.oldOwner.GetComponent<UICardCollection>();
+							int topIndex = source.uiCards.Count - 1;
+							if (!source.uiCards[topIndex].card.visible)
 							{
-								uiCardCollection.uiCards[index2].card.visible = true;
-								uiCardCollection.uiCards[index2].bindUI();
+								source.uiCards[topIndex].card.visible = true;
+								source.uiCards[topIndex].bindUI();
 							}
 						}
 					}
@@ -473,13 +471,13 @@ namespace com.velvovik.solitaire.ui
 				canClick = true;
 				// After a drag the uncovered source card is flipped before the cards are added,
 				// since no tween completion will do it.
-				if (uiCardCollection != MainGame.instance.gameBoard.uiDeck && uiCardCollection.uiCards.Count > 0)
+				if (source != MainGame.instance.gameBoard.uiDeck && source.uiCards.Count > 0)
 				{
-					int index3 = uiCardCollection.uiCards.Count - 1;
-					if (!uiCardCollection.uiCards[index3].card.visible)
+					int topIndex = source.uiCards.Count - 1;
+					if (!source.uiCards[topIndex].card.visible)
 					{
-						uiCardCollection.uiCards[index3].card.visible = true;
-						uiCardCollection.uiCards[index3].bindUI();
+						source.uiCards[topIndex].card.visible = true;
+						source.uiCards[topIndex].bindUI();
 					}
 				}
 				newOwner.addCards(cards);
@@ -507,22 +505,21 @@ namespace com.velvovik.solitaire.ui
 		/// delay is in milliseconds and speed is the duration in seconds: delay 200 gives a 0.2 s
 		/// wait before a 0.15 s move.
 		/// </summary>
-		public void tweenCard(TweenData obj, int delay = 0, float speed = 0.15f)
+		public void tweenCard(TweenData moveData, int delay = 0, float speed = 0.15f)
 		{
-			obj.uiCard.gameObject.SetActive(true);
-			obj.uiCard.gameObject.transform.position = obj.startPosition;
-			LeanTween.move(obj.uiCard.gameObject, obj.endPosition, speed).setDelay((float)delay / 1000f).setEase(LeanTweenType.easeInQuad)
+			moveData.uiCard.gameObject.SetActive(true);
+			moveData.uiCard.gameObject.transform.position = moveData.startPosition;
+			LeanTween.move(moveData.uiCard.gameObject, moveData.endPosition, speed).setDelay((float)delay / 1000f).setEase(LeanTweenType.easeInQuad)
 				.setOnStart(delegate
 				{
 				})
-				.setOnUpdateParam(obj)
+				.setOnUpdateParam(moveData)
 				.setOnUpdate(delegate(float value, object p)
 				{
-					TweenData tweenData = (TweenData)p;
 					// Reactivated every frame so the card stays visible for the whole flight.
-					tweenData.uiCard.gameObject.SetActive(true);
+					((TweenData)p).uiCard.gameObject.SetActive(true);
 				})
-				.setOnCompleteParam(obj)
+				.setOnCompleteParam(moveData)
 				.setOnComplete(delegate(object p)
 				{
 					TweenData tweenData = (TweenData)p;
@@ -536,15 +533,15 @@ namespace com.velvovik.solitaire.ui
 					// animation lands, so the flip is not shown before the card has moved away.
 					if (tweenData.oldOwner != null && tweenData.oldOwner != MainGame.instance.gameBoard.uiDeck.gameObject && tweenData.oldOwner.GetComponent<UICardCollection>().uiCards.Count > 0)
 					{
-						UICardCollection component = tweenData.oldOwner.GetComponent<UICardCollection>();
-						int index = component.uiCards.Count - 1;
-						if (!component.uiCards[index].card.visible)
+						UICardCollection oldCollection = tweenData.oldOwner.GetComponent<UICardCollection>();
+						int topIndex = oldCollection.uiCards.Count - 1;
+						if (!oldCollection.uiCards[topIndex].card.visible)
 						{
-							component.uiCards[index].card.visible = true;
-							component.uiCards[index].bindUI();
+							oldCollection.uiCards[topIndex].card.visible = true;
+							oldCollection.uiCards[topIndex].bindUI();
 						}
 					}
-				}, obj);
+				}, moveData);
 		}
 	}
 }
