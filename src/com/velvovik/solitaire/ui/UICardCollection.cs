@@ -157,8 +157,7 @@ namespace com.velvovik.solitaire.ui {
 		public Vector3 getHintPosition()
 		{
 			if (isTableau && uiCards.Count > 0) {
-				UICard card = uiCards [uiCards.Count - 1];
-				Vector3 pos = card.transform.position;
+				Vector3 pos = uiCards [uiCards.Count - 1].transform.position;
 				if (this.direction == DISPLAY_DIRECTION.HORIZON) {
 					// The offset is in canvas units, so it is multiplied by the canvas scale
 					// factor to match world positions.
@@ -281,20 +280,19 @@ namespace com.velvovik.solitaire.ui {
 		
 		public Bounds GetMaxBounds() 
 		{ 
-			var b = new Bounds();
+			var bounds = new Bounds();
 			RectTransform rect;
 			if(uiCards.Count > 0)
 			{
-				UICard card = uiCards [uiCards.Count - 1];
-				rect = card.GetComponent<RectTransform>();
+				rect = uiCards [uiCards.Count - 1].GetComponent<RectTransform>();
 			} else {
 				rect = this.gameObject.GetComponent<RectTransform> ();
 			}
 			// Uses the top card when present, otherwise the pile's own rect; size is scaled to
 			// world units like the hint position.
-			b.size = rect.sizeDelta * MainGame.instance.mainCanvas.scaleFactor;
-			b.center = rect.transform.position;
-			return b;
+			bounds.size = rect.sizeDelta * MainGame.instance.mainCanvas.scaleFactor;
+			bounds.center = rect.transform.position;
+			return bounds;
 		}
 
 		public bool canAdd(Card card) {
@@ -306,9 +304,9 @@ namespace com.velvovik.solitaire.ui {
 						return true;
 					}
 				} else {
-					UICard tmp_card = uiCards [uiCards.Count - 1];
+					UICard topCard = uiCards [uiCards.Count - 1];
 					// A top card without card data never accepts a new card.
-					if (tmp_card.card != null && tmp_card.card.suit == card.suit && (tmp_card.card.value + 1) == card.value) {
+					if (topCard.card != null && topCard.card.suit == card.suit && (topCard.card.value + 1) == card.value) {
 						return true;
 					}
 				}
@@ -318,8 +316,8 @@ namespace com.velvovik.solitaire.ui {
 						return true;
 					}
 				} else {
-					UICard tmp_card = uiCards [uiCards.Count - 1];
-					if (tmp_card.card != null && tmp_card.card.color != card.color && (tmp_card.card.value - 1) == card.value) {
+					UICard topCard = uiCards [uiCards.Count - 1];
+					if (topCard.card != null && topCard.card.color != card.color && (topCard.card.value - 1) == card.value) {
 						return true;
 					}
 				}
