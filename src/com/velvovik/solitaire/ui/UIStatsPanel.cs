@@ -101,17 +101,17 @@ namespace com.velvovik.solitaire.ui
             float duration = 0.2f;
             // Counts up to the coin total, which already holds coinsEarned, so a count-up that
             // cuts into another still ends on the real total.
-            int num2 = UserState.coins - coinsEarned;
+            int startCoins = UserState.coins - coinsEarned;
             // Shows the final total at once. The tween below overwrites it from the next frame,
             // which keeps the label at a correct value if the tween is cancelled.
             this.coins.text = UserState.coins.ToString();
             // Example: a total of 125 and coinsEarned 25 tween 100 to 125 over 0.2 s, showing
             // truncated values such as 112.
-            this.tweenCoinCountUpID = LeanTween.value((float) num2, (float) (num2 + coinsEarned), duration).setOnUpdate((float val) => this.coins.text = ((int) val).ToString()).id;
+            this.tweenCoinCountUpID = LeanTween.value((float) startCoins, (float) (startCoins + coinsEarned), duration).setOnUpdate((float val) => this.coins.text = ((int) val).ToString()).id;
             // Pulse grows to 1.5 times the base scale for the same 0.2 s, then shrinks back, so
             // one pulse lasts 0.4 s in total.
-            Vector3 vector = new Vector3(this.baseCoinScale.x * 1.5f, this.baseCoinScale.y * 1.5f, this.baseCoinScale.z * 1.5f);
-            LeanTween.scale(this.coinImage, vector, duration).setEase(LeanTweenType.linear).setOnComplete(delegate () {
+            Vector3 pulseScale = new Vector3(this.baseCoinScale.x * 1.5f, this.baseCoinScale.y * 1.5f, this.baseCoinScale.z * 1.5f);
+            LeanTween.scale(this.coinImage, pulseScale, duration).setEase(LeanTweenType.linear).setOnComplete(delegate () {
                 LeanTween.scale(this.coinImage, this.baseCoinScale, duration).setEase(LeanTweenType.linear);
             });
         }
@@ -182,32 +182,31 @@ namespace com.velvovik.solitaire.ui
             // scaled horizontally only, at a fixed 640x90.
             if (!Utils.isPhone)
             {
-                RectTransform component = this.panel.GetComponent<RectTransform>();
+                RectTransform panelRect = this.panel.GetComponent<RectTransform>();
                 this.panel.transform.localScale = MainGame.UIScale;
                 this.ad.transform.localScale = new Vector3(MainGame.UIScale.x, 1f, 1f);
-                this.ad.GetComponent<RectTransform>().sizeDelta = (Vector2) new Vector3(640f, 90f);
-                float num = 413f;
+                this.ad.GetComponent<RectTransform>().sizeDelta = new Vector3(640f, 90f);
+                float adHeight = 413f;
                 // Top offset: (320 - 413/2 - 90) / 0.7 = (320 - 206.5 - 90) / 0.7 ≈ 33.57.
-                float num2 = ((320f - (num / 2f)) - 90f) / 0.7f;
-                float num3 = 120f;
-                component.offsetMax = new Vector2(component.offsetMax.x, num2);
-                component.offsetMin = new Vector2(component.offsetMin.x, -num3);
+                float returnHeight = ((320f - (adHeight / 2f)) - 90f) / 0.7f;
+                float scoreHeight = 120f;
+                panelRect.offsetMax = new Vector2(panelRect.offsetMax.x, returnHeight);
+                panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, -scoreHeight);
             }
             else
             {
-                double num4 = 1.0 * Screen.height;
-                double num5 = num4 / ((double) (1.0 * Screen.width));
-                Debug.Log("screenRatio: " + num5);
+                double screenRatio = 1.0 * Screen.height / (1.0 * Screen.width);
+                Debug.Log("screenRatio: " + screenRatio);
                 // Screens taller than 2.1 times their width (for example 2340/1080 ≈ 2.17) get the
                 // panel moved down to y = -100 and the bottom offset zeroed.
-                if (num5 > 2.1)
+                if (screenRatio > 2.1)
                 {
                     Debug.Log("adjust position");
                     Vector3 localPosition = this.panel.transform.localPosition;
                     localPosition.y = -100f;
                     this.panel.transform.localPosition = localPosition;
-                    RectTransform transform2 = this.panel.GetComponent<RectTransform>();
-                    transform2.offsetMin = new Vector2(transform2.offsetMin.x, 0f);
+                    RectTransform panelRect = this.panel.GetComponent<RectTransform>();
+                    panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, 0f);
                 }
             }
             // Must run after the layout code above, because the coin pulse restores to this value.
@@ -255,28 +254,28 @@ namespace com.velvovik.solitaire.ui
         public void playCoinAnim(GameObject goCoinStart, Action callback)
         {
             float time = 0.5f;
-            Vector3 position = goCoinStart.transform.position;
-            Vector3 vector3 = this.coinImage.transform.position;
-            Vector3 vector4 = new Vector3(0.4f, 0.4f, 0.4f);
-            GameObject original = Resources.Load("prefabs/CoinCanvasAnim") as GameObject;
-            if (original == null)
+            Vector3 startPosition = goCoinStart.transform.position;
+            Vector3 coinIconPosition = this.coinImage.transform.position;
+            Vector3 endScale = new Vector3(0.4f, 0.4f, 0.4f);
+            GameObject coinPrefab = Resources.Load("prefabs/CoinCanvasAnim") as GameObject;
+            if (coinPrefab == null)
             {
                 return;
             }
-            GameObject go = UnityEngine.Object.Instantiate<GameObject>(original);
+            GameObject go = UnityEngine.Object.Instantiate<GameObject>(coinPrefab);
             // Parented to the panel so the coin renders within the panel's canvas; the world
             // position is set after parenting.
             go.transform.SetParent(this.panel.transform);
-            go.transform.position = position;
+            go.transform.position = startPosition;
             go.transform.localScale = new Vector3(1f, 1f, 1f);
             if (SolitairePrefs.playSounds)
             {
                 MainGame.instance.soundManager.coinGain.Play();
             }
-            LeanTween.scale(go, vector4, time).setEase(LeanTweenType.easeOutQuad);
+            LeanTween.scale(go, endScale, time).setEase(LeanTweenType.easeOutQuad);
             // The coin object is passed as the completion parameter and destroyed immediately
             // before the callback runs.
-            LeanTween.move(go, vector3, time).setEase(LeanTweenType.easeOutQuad).setOnCompleteParam(go).setOnComplete(delegate (object param) {
+            LeanTween.move(go, coinIconPosition, time).setEase(LeanTweenType.easeOutQuad).setOnCompleteParam(go).setOnComplete(delegate (object param) {
                 UnityEngine.Object.DestroyImmediate((GameObject) param);
                 if (callback != null)
                 {
@@ -291,36 +290,36 @@ namespace com.velvovik.solitaire.ui
         /// </summary>
         public void processAchievements()
         {
-            bool flag = false;
+            bool hasClaimable = false;
             this.clearAchievements();
             this._achieveData = AchievementManager.instance.getAchivements();
             foreach (AchievementData data in this._achieveData)
             {
-                GameObject original = Resources.Load("prefabs/achievement") as GameObject;
-                UIAchievementItem component = UnityEngine.Object.Instantiate<GameObject>(original).GetComponent<UIAchievementItem>();
-                component.open(data);
+                GameObject achievementPrefab = Resources.Load("prefabs/achievement") as GameObject;
+                UIAchievementItem item = UnityEngine.Object.Instantiate<GameObject>(achievementPrefab).GetComponent<UIAchievementItem>();
+                item.open(data);
                 // A visible claim button marks an achievement that can be claimed; one such
                 // achievement is enough to send the tracking event once.
-                if (component.claim.gameObject.activeSelf)
+                if (item.claim.gameObject.activeSelf)
                 {
-                    flag = true;
+                    hasClaimable = true;
                 }
-                this.achievementList.Add(component);
+                this.achievementList.Add(item);
             }
             // The sort runs before parenting, so the sibling order under the scroll container
             // follows the sorted order.
             this.achievementList.Sort(new Comparison<UIAchievementItem>(this.sortAchievements));
             for (int i = 0; i < this.achievementList.Count; i++)
             {
-                GameObject gameObject = this.achievementList[i].gameObject;
-                gameObject.transform.SetParent(this.scrollContainer.transform);
+                GameObject itemObject = this.achievementList[i].gameObject;
+                itemObject.transform.SetParent(this.scrollContainer.transform);
                 // Position is zeroed, on the assumption that a layout component on the container
                 // does the actual placement; scale is reset to undo any parent scaling applied by
                 // SetParent.
-                gameObject.transform.localPosition = Vector3.zero;
-                gameObject.transform.localScale = Vector3.one;
+                itemObject.transform.localPosition = Vector3.zero;
+                itemObject.transform.localScale = Vector3.one;
             }
-            if (flag)
+            if (hasClaimable)
             {
                 SolitaireClient.instance.TrackEvent("ACHIEVEMENTS_CLAIM", null);
             }
