@@ -55,8 +55,7 @@ namespace com.velvovik.solitaire.ui
             {
                 this.curTheme = ThemeLoader.instance.getThemes.Count - 1;
             }
-            ThemeData data = ThemeLoader.instance.getThemes[this.curTheme];
-            if (!data.hasSelectInfo)
+            if (!ThemeLoader.instance.getThemes[this.curTheme].hasSelectInfo)
             {
                 this.OnLeft();
             }
@@ -77,8 +76,7 @@ namespace com.velvovik.solitaire.ui
             {
                 this.curTheme = 1;
             }
-            ThemeData data = ThemeLoader.instance.getThemes[this.curTheme];
-            if (!data.hasSelectInfo)
+            if (!ThemeLoader.instance.getThemes[this.curTheme].hasSelectInfo)
             {
                 this.OnRight();
             }
@@ -103,9 +101,8 @@ namespace com.velvovik.solitaire.ui
                 // challenge starts.
                 SolitaireAdManager.instance.requestVideoAd("challenge");
             }
-            ThemeData data = ThemeLoader.instance.getThemes[this.curTheme];
             // If the saved theme has no select info, it moves to the next theme that has it.
-            if (!data.hasSelectInfo)
+            if (!ThemeLoader.instance.getThemes[this.curTheme].hasSelectInfo)
             {
                 this.OnRight();
             }
@@ -119,22 +116,21 @@ namespace com.velvovik.solitaire.ui
         {
             if (!Utils.isPhone)
             {
-                RectTransform component = this.panel.GetComponent<RectTransform>();
+                RectTransform panelRect = this.panel.GetComponent<RectTransform>();
                 this.panel.transform.localScale = MainGame.UIScale;
                 this.ad.transform.localScale = new Vector3(MainGame.UIScale.x, 1f, 1f);
-                this.ad.GetComponent<RectTransform>().sizeDelta = (Vector2) new Vector3(640f, 90f);
-                float num = 413f;
-                float num2 = ((320f - (num / 2f)) - 90f) / 0.7f;
-                float num3 = 120f;
-                component.offsetMax = new Vector2(component.offsetMax.x, num2);
-                component.offsetMin = new Vector2(component.offsetMin.x, -num3);
+                this.ad.GetComponent<RectTransform>().sizeDelta = new Vector3(640f, 90f);
+                float adHeight = 413f;
+                float returnHeight = ((320f - (adHeight / 2f)) - 90f) / 0.7f;
+                float scoreHeight = 120f;
+                panelRect.offsetMax = new Vector2(panelRect.offsetMax.x, returnHeight);
+                panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, -scoreHeight);
             }
             else
             {
-                double num4 = 1.0 * Screen.height;
-                double num5 = num4 / ((double) (1.0 * Screen.width));
-                Debug.Log("screenRatio: " + num5);
-                if (num5 > 2.1)
+                double screenRatio = 1.0 * Screen.height / (1.0 * Screen.width);
+                Debug.Log("screenRatio: " + screenRatio);
+                if (screenRatio > 2.1)
                 {
                     Debug.Log("adjust position");
                     Vector3 localPosition = this.panel.transform.localPosition;
@@ -160,24 +156,23 @@ namespace com.velvovik.solitaire.ui
             {
                 this.themeName.text = string.Empty;
             }
-            Image image = this.leftBtn;
             Color uiTextColor = data.uiTextColor;
             this.themeName.color = uiTextColor;
             this.rightBtn.color = uiTextColor;
-            image.color = uiTextColor;
+            this.leftBtn.color = uiTextColor;
             if (data.cover != null)
             {
                 this.themeBack.sprite = data.cover;
             }
             for (int i = 0; i < unlocks.Count; i++)
             {
-                IDictionary<string, object> dictionary3 = unlocks[i] as Dictionary<string, object>;
+                IDictionary<string, object> unlockEntry = unlocks[i] as Dictionary<string, object>;
                 // Only unlock entries of type "challenges" are handled. The lock state and items
                 // are rewritten for each one, so the last such entry decides what is shown.
-                if (Data.Opt<string>(dictionary3, "type", null) == "challenges")
+                if (Data.Opt<string>(unlockEntry, "type", null) == "challenges")
                 {
                     IDictionary<string, object> challengeData = ThemeChallenges.getChallengeData(data.name);
-                    List<object> setlist = GSDataUtils.GetArray(dictionary3 as Dictionary<string, object>, "data", null);
+                    List<object> setlist = GSDataUtils.GetArray(unlockEntry as Dictionary<string, object>, "data", null);
                     bool flag = false;
                     if (purchases != null)
                     {
@@ -209,7 +204,7 @@ namespace com.velvovik.solitaire.ui
                             this.challengeItem[k].gameObject.SetActive(false);
                             continue;
                         }
-                        IDictionary<string, object> dictionary4 = setlist[k] as Dictionary<string, object>;
+                        IDictionary<string, object> challenge = setlist[k] as Dictionary<string, object>;
                         this.challengeItem[k].gameObject.SetActive(true);
                         if (!flag)
                         {
@@ -248,7 +243,7 @@ namespace com.velvovik.solitaire.ui
                                 this.challengeItem[k].star3.sprite = this.challengeItem[k].starOn;
                                 break;
                         }
-                        this.challengeItem[k].title.text = GameDictionary.instance.getKey(Data.Opt<string>((IDictionary<string, object>) dictionary4, "name", "Challenge"));
+                        this.challengeItem[k].title.text = GameDictionary.instance.getKey(Data.Opt<string>(challenge, "name", "Challenge"));
                     }
                 }
             }
@@ -270,11 +265,11 @@ namespace com.velvovik.solitaire.ui
             List<object> list2 = GSDataUtils.GetArray(themeUnlock as Dictionary<string, object>, "unlocks", null);
             for (int i = 0; i < unlocks.Count; i++)
             {
-                IDictionary<string, object> dictionary3 = unlocks[i] as Dictionary<string, object>;
-                if (Data.Opt<string>(dictionary3, "type", null) == "challenges")
+                IDictionary<string, object> unlockEntry = unlocks[i] as Dictionary<string, object>;
+                if (Data.Opt<string>(unlockEntry, "type", null) == "challenges")
                 {
                     IDictionary<string, object> challengeData = data.getChallengeData();
-                    List<object> list3 = GSDataUtils.GetArray(dictionary3 as Dictionary<string, object>, "data", null);
+                    List<object> setlist = GSDataUtils.GetArray(unlockEntry as Dictionary<string, object>, "data", null);
                     bool flag = false;
                     if (list2 != null)
                     {
@@ -290,10 +285,10 @@ namespace com.velvovik.solitaire.ui
                     // call does nothing. An id outside the set's range throws.
                     if (flag)
                     {
-                        IDictionary<string, object> dictionary5 = list3[id] as Dictionary<string, object>;
+                        IDictionary<string, object> challenge = setlist[id] as Dictionary<string, object>;
                         this.close();
-                        string deck = Data.Opt<string>(dictionary5, "deck", null);
-                        string type = Data.Opt<string>(dictionary5, "type", null);
+                        string deck = Data.Opt<string>(challenge, "deck", null);
+                        string type = Data.Opt<string>(challenge, "type", null);
                         // Challenge details are stored on GameData before the theme changes so the
                         // ad path can start the game from them later.
                         GameData.instance.isThemeChallengeGame = true;
