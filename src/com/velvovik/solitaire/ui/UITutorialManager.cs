@@ -104,9 +104,9 @@ namespace com.velvovik.solitaire.ui
             if(_isSetToActiveInConfig)
             {
                 //Size of canvas
-                _fScaleX = (float)Screen.width / (float)640;
+                _fScaleX = (float)Screen.width / 640;
                 // Ratio to a 640x1136 reference, e.g. a 1280 pixel wide screen gives 2.
-                _fScaleY = (float)Screen.height / (float)1136;
+                _fScaleY = (float)Screen.height / 1136;
 
                 createSteps();
             }
