@@ -98,10 +98,10 @@ namespace com.velvovik.solitaire.data {
 			var deckChars = deck.ToCharArray();
 			for( int i = 0; i < deckChars.Length; i += 2 )
 			{
-				var valueInt = deckChars[i];
-				var suitInt = deckChars[i+1];
+				var valueChar = deckChars[i];
+				var suitChar = deckChars[i+1];
 
-				cards.Add (new Card (valueInt, suitInt));
+				cards.Add (new Card (valueChar, suitChar));
 			}
 		}
 	}
