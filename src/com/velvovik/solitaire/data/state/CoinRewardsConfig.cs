@@ -16,10 +16,9 @@ namespace com.velvovik.solitaire.data.state
 		{
 			get
 			{
-				IDictionary<string, object> _config = SolitaireClient.instance.config;
 				// Data.Opt yields the type's default when the key is absent, so each reward below
 				// falls to 0 unless it gives its own default.
-				return Data.Opt<IDictionary<string, object>>(_config, "coinRewards");
+				return Data.Opt<IDictionary<string, object>>(SolitaireClient.instance.config, "coinRewards");
 			}
 		}
 

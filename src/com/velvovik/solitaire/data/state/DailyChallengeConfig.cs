@@ -17,10 +17,9 @@ namespace com.velvovik.solitaire.data.state
 		{
 			get 
 			{
-				IDictionary<string, object> _config = SolitaireClient.instance.config;
 				// Indexes directly, so a config without "dailyChallenge" throws rather than
 				// returning null.
-				return (_config["dailyChallenge"] as IDictionary<string, object>);
+				return (SolitaireClient.instance.config["dailyChallenge"] as IDictionary<string, object>);
 			}
 		}
 
@@ -103,8 +102,7 @@ namespace com.velvovik.solitaire.data.state
 			get 
 			{
 			    // The cast gives null for an IDictionary that is not a concrete Dictionary.
-			    var decks = GSDataUtils.GetArray(config as Dictionary<string, object>, "decks", null);
-			    return decks;
+			    return GSDataUtils.GetArray(config as Dictionary<string, object>, "decks", null);
 			}
 		}
 	}
