@@ -18,8 +18,7 @@ namespace com.velvovik.solitaire.data.state
 		{
 			get
 			{
-				IDictionary<string, object> _config = SolitaireClient.instance.config;
-				return GSDataUtils.GetArray(_config as Dictionary<string, object>, "themes", null);
+				return GSDataUtils.GetArray(SolitaireClient.instance.config as Dictionary<string, object>, "themes", null);
 			}
 		}
 
@@ -29,11 +28,11 @@ namespace com.velvovik.solitaire.data.state
 			// null.
 			for(int c = 0; c < themes.Count; c++)
 			{
-				IDictionary<string, object> childObj = themes[c] as IDictionary<string, object>;
+				IDictionary<string, object> theme = themes[c] as IDictionary<string, object>;
 
-				if(Data.Has(childObj, "index") && Data.Opt<int>(childObj, "index", 0) == index)
+				if(Data.Has(theme, "index") && Data.Opt<int>(theme, "index", 0) == index)
 				{
-					return childObj;
+					return theme;
 				}
 			}
 			
@@ -45,11 +44,11 @@ namespace com.velvovik.solitaire.data.state
 		{
 			for(int c = 0; c < themes.Count; c++)
 			{
-				IDictionary<string, object> childObj = themes[c] as IDictionary<string, object>;
+				IDictionary<string, object> theme = themes[c] as IDictionary<string, object>;
 				
-				if(Data.Has(childObj, "name") && Data.Opt<string>(childObj, "name", null) == name)
+				if(Data.Has(theme, "name") && Data.Opt<string>(theme, "name", null) == name)
 				{
-					return childObj;
+					return theme;
 				}
 			}
 
