@@ -26,24 +26,24 @@ namespace com.velvovik.solitaire.data.state
 					save(false);
 				}
 
-				IDictionary<string, object> sourceObj = _state["themeState"] as IDictionary<string, object>;
+				IDictionary<string, object> unlocksByTheme = _state["themeState"] as IDictionary<string, object>;
 
 				// The "main" theme is seeded as unlocked when first created.
-				if(!sourceObj.ContainsKey("main"))
+				if(!unlocksByTheme.ContainsKey("main"))
 				{
-					sourceObj["main"] = new Dictionary<string, object>();
-					Data.Set(sourceObj["main"], "unlocked", true);
+					unlocksByTheme["main"] = new Dictionary<string, object>();
+					Data.Set(unlocksByTheme["main"], "unlocked", true);
 
 					save(false);
 				}
 
 				// Forced true on every read and saved each time, so "main" can never end up
 				// locked, at the cost of a save per access.
-				Data.Set(sourceObj["main"], "unlocked", true);
+				Data.Set(unlocksByTheme["main"], "unlocked", true);
 
 				save(false);
 
-				return sourceObj;
+				return unlocksByTheme;
 			}
 		}
 
