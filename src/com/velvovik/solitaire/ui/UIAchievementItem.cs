@@ -30,9 +30,9 @@ namespace com.velvovik.solitaire.ui {
 			description.orignalText = _data.description;
 			title.setText ();
 			description.setText();
-			achievementSlider.minValue = (float)_data.minValue;
-			achievementSlider.maxValue = (float)_data.maxValue;
-			achievementSlider.value = (float)_data.progress;
+			achievementSlider.minValue = _data.minValue;
+			achievementSlider.maxValue = _data.maxValue;
+			achievementSlider.value = _data.progress;
 			progressText.text = _data.progress.ToString () + "/" + _data.maxValue.ToString ();
 			rewardCoins.text = _data.reward.ToString();
 			// The reward can be claimed only once progress reaches maxValue.
@@ -81,7 +81,7 @@ namespace com.velvovik.solitaire.ui {
 			get {
 				// Fraction of the way from minValue to maxValue, e.g. progress 30 between 10 and
 				// 60 gives 0.4. Divides by zero when min and max are equal.
-				return ((float)(_data.progress - _data.minValue)/(float)(_data.maxValue - _data.minValue));
+				return ((float)(_data.progress - _data.minValue)/(_data.maxValue - _data.minValue));
 			}
 		}
 		
