@@ -38,9 +38,9 @@ namespace com.velvovik.solitaire.ui {
 			// Another gain while showing restarts the pulse and the wait before closing.
 			LeanTween.cancel (this.coinImage);
 			this.coinImage.transform.localScale = this.baseCoinScale;
-			Vector3 vector = new Vector3 (this.baseCoinScale.x * 1.5f, this.baseCoinScale.y * 1.5f, this.baseCoinScale.z * 1.5f);
+			Vector3 grownScale = new Vector3 (this.baseCoinScale.x * 1.5f, this.baseCoinScale.y * 1.5f, this.baseCoinScale.z * 1.5f);
 			// Grows in 0.3 s, holds 1 s, shrinks back in 0.3 s, then closes.
-			LeanTween.scale (this.coinImage, vector, 0.3f).setEase (LeanTweenType.easeOutQuad).setOnComplete (delegate () {
+			LeanTween.scale (this.coinImage, grownScale, 0.3f).setEase (LeanTweenType.easeOutQuad).setOnComplete (delegate () {
 				LeanTween.scale (this.coinImage, this.baseCoinScale, 0.3f).setEase (LeanTweenType.easeInQuad).setDelay (1f).setOnComplete (delegate () {
 					this.close ();
 				});
