@@ -33,7 +33,7 @@ namespace com.velvovik.solitaire.ui {
 				dialogRT.offsetMax = new Vector2(dialogRT.offsetMax.x, offsetMin);
 				dialogRT.offsetMin = new Vector2(dialogRT.offsetMin.x, -offsetMax);
 			} else {
-				double screenRatio = ((double)Screen.height) / ((double)Screen.width);
+				double screenRatio = ((double)Screen.height) / Screen.width;
 				Debug.Log("screenRatio: "+screenRatio);
 				// Screens taller than 2.1 times their width move the panel down to y = -100.
 				if(screenRatio > 2.1) {
@@ -51,7 +51,7 @@ namespace com.velvovik.solitaire.ui {
 		private void initWebView() {
 			// The top margin is the distance from the screen top to the web view anchor, in
 			// pixels.
-			int reference = (int)((float)Screen.height - webViewObject.transform.position.y);
+			int reference = (int)(Screen.height - webViewObject.transform.position.y);
 			Debug.Log("Reference Point: "+reference);
 			if(!inited) {
 				Debug.Log ("Info Panel: init");
@@ -71,7 +71,7 @@ namespace com.velvovik.solitaire.ui {
 		            true
 			);
 				if(Utils.isPhone) {
-					double screenRatio = ((double)Screen.height) / ((double)Screen.width);
+					double screenRatio = ((double)Screen.height) / Screen.width;
 					Debug.Log("screenRatio: "+screenRatio);
 					if(screenRatio > 2.1) {
 						Debug.Log ("adjust position");

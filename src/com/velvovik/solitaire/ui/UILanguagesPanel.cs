@@ -39,7 +39,7 @@ namespace com.velvovik.solitaire.ui {
 				dialogRT.offsetMax = new Vector2(dialogRT.offsetMax.x, offsetMin);
 				dialogRT.offsetMin = new Vector2(dialogRT.offsetMin.x, -offsetMax);
 			} else {
-				double screenRatio = ((double)Screen.height) / ((double)Screen.width);
+				double screenRatio = ((double)Screen.height) / Screen.width;
 				Debug.Log("screenRatio: "+screenRatio);
 				if(screenRatio > 2.1) {
 					Debug.Log ("adjust position");
