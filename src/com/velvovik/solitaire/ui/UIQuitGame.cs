@@ -107,11 +107,11 @@ namespace com.velvovik.solitaire.ui {
 			}
 		}
 		private void trackEvent (string selection) {
-			Dictionary<string, object> dictionary = new Dictionary<string, object> ();
-			dictionary ["item_id"] = "QUITGAME_CLICK_" + selection;
-			dictionary ["room_id"] = 0;
-			dictionary ["level_cd"] = 0;
-			SolitaireClient.instance.TrackEvent ("APP_ITEM_CLICKED", dictionary);
+			Dictionary<string, object> eventData = new Dictionary<string, object> ();
+			eventData ["item_id"] = "QUITGAME_CLICK_" + selection;
+			eventData ["room_id"] = 0;
+			eventData ["level_cd"] = 0;
+			SolitaireClient.instance.TrackEvent ("APP_ITEM_CLICKED", eventData);
 		}
 	}
 }
