@@ -57,25 +57,25 @@ namespace com.velvovik.solitaire.ui
         /// </summary>
         private string GetNoAds()
         {
-            string str = "Sprites/CoinStore/BannerNoads/";
+            string folder = "Sprites/CoinStore/BannerNoads/";
             string language = SolitairePrefs.language;
             if (language == "german")
             {
-                return (str + "german");
+                return (folder + "german");
             }
             if (language == "french")
             {
-                return (str + "french");
+                return (folder + "french");
             }
             if (language == "italian")
             {
-                return (str + "italian");
+                return (folder + "italian");
             }
             if (language == "spanish")
             {
-                return (str + "spanish");
+                return (folder + "spanish");
             }
-            return (str + "english");
+            return (folder + "english");
         }
 
         private void OnDestroy()
@@ -97,14 +97,13 @@ namespace com.velvovik.solitaire.ui
                 }
                 else
                 {
-                    string key = GameDictionary.instance.getKey("TEXT_EXTRA_VALUE");
+                    string template = GameDictionary.instance.getKey("TEXT_EXTRA_VALUE");
                     string pattern = "%v0";
                     string extra = this.data.extra;
-                    string str3 = extra;
                     Regex regex = new Regex(pattern);
                     // Replaces every "%v0" in the localized template with the extra string, for
                     // example "%v0 more" with "20%" becomes "20% more".
-                    this.tempDesc.text = regex.Replace(key, str3);
+                    this.tempDesc.text = regex.Replace(template, extra);
                 }
             }
             else
