@@ -24,9 +24,9 @@ namespace com.velvovik.solitaire.ui {
 				// With contentHeight 413 this gives (320 - 206.5 - 90) / 0.7 = 33.57, the top offset on
 				// non-phone layouts.
 				float topOffset = ((320f - contentHeight/2f - 90f)/0.7f);
-				float bottomMargin = 120f;
+				float bottomOffset = 120f;
 				panelRect.offsetMax = new Vector2(panelRect.offsetMax.x, topOffset);
-				panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, -bottomMargin);
+				panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, -bottomOffset);
 			}else{
 				double screenRatio = ((double)Screen.height/Screen.width);
 				Debug.Log("screenRatio: "+screenRatio);

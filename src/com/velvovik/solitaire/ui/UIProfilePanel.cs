@@ -44,10 +44,10 @@ namespace com.velvovik.solitaire.ui {
 				this.panel.transform.localScale = MainGame.UIScale;
 				this.ad.transform.localScale = new Vector3 (MainGame.UIScale.x, 1f, 1f);
 				this.ad.GetComponent<RectTransform> ().sizeDelta = new Vector3 (640f, 90f);
-				float panelHeight = 413f;
+				float contentHeight = 413f;
 				// Top offset so the 413-unit panel sits below the 90-unit ad strip once the grid
 				// is scaled to 0.7: (320 - 206.5 - 90) / 0.7 = 23.5 / 0.7, about 33.6.
-				float topOffset = (320f - panelHeight / 2f - 90f) / 0.7f;
+				float topOffset = (320f - contentHeight / 2f - 90f) / 0.7f;
 				float bottomOffset = 120f;
 				panelRect.offsetMax = new Vector2 (panelRect.offsetMax.x, topOffset);
 				panelRect.offsetMin = new Vector2 (panelRect.offsetMin.x, -bottomOffset);

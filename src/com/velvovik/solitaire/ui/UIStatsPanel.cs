@@ -186,12 +186,12 @@ namespace com.velvovik.solitaire.ui
                 this.panel.transform.localScale = MainGame.UIScale;
                 this.ad.transform.localScale = new Vector3(MainGame.UIScale.x, 1f, 1f);
                 this.ad.GetComponent<RectTransform>().sizeDelta = new Vector3(640f, 90f);
-                float adHeight = 413f;
+                float contentHeight = 413f;
                 // Top offset: (320 - 413/2 - 90) / 0.7 = (320 - 206.5 - 90) / 0.7 ≈ 33.57.
-                float returnHeight = ((320f - (adHeight / 2f)) - 90f) / 0.7f;
-                float scoreHeight = 120f;
-                panelRect.offsetMax = new Vector2(panelRect.offsetMax.x, returnHeight);
-                panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, -scoreHeight);
+                float topOffset = ((320f - (contentHeight / 2f)) - 90f) / 0.7f;
+                float bottomOffset = 120f;
+                panelRect.offsetMax = new Vector2(panelRect.offsetMax.x, topOffset);
+                panelRect.offsetMin = new Vector2(panelRect.offsetMin.x, -bottomOffset);
             }
             else
             {
