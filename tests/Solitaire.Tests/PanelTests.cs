@@ -334,7 +334,7 @@ namespace Solitaire.Tests {
 			GameStats one = SolitaireStats.game1Card;
 			int won = one.gamesWon, played = one.gamesPlayed, best = one.bestScore, least = one.leastMoves;
 			float bestTime = one.bestTime, total = one.totalTime;
-			string played3 = SolitaireStats.game2Card.gamesPlayed.ToString();
+			string played3 = SolitaireStats.game3Card.gamesPlayed.ToString();
 			winEasyGame();
 			openStats();
 			UIStatsPanel stats = board.statsPanel;

@@ -195,10 +195,9 @@ namespace com.velvovik.solitaire
 
         public static GameStats game1Card = new GameStats("1card");
         /// <summary>
-        /// Despite the field name, this tracks the "3card" entry, used for any cardsTurned value
-        /// other than 1.
+        /// Tracks the "3card" entry, used for any cardsTurned value other than 1.
         /// </summary>
-        public static GameStats game2Card = new GameStats("3card");
+        public static GameStats game3Card = new GameStats("3card");
         public static bool isLoadSave = false;
         public static int vegasCumulativeScore
         {
@@ -228,7 +227,7 @@ namespace com.velvovik.solitaire
             }
             else
             {
-                game2Card.totalTime += dt;
+                game3Card.totalTime += dt;
             }
             save(false);
         }
@@ -244,7 +243,7 @@ namespace com.velvovik.solitaire
             }
             else
             {
-                game2Card.gamesPlayed++;
+                game3Card.gamesPlayed++;
             }
             save(false);
         }
@@ -288,22 +287,22 @@ namespace com.velvovik.solitaire
                 }
                 else
                 {
-                    game2Card.gamesWon++;
-                    if (game2Card.bestScore < score)
+                    game3Card.gamesWon++;
+                    if (game3Card.bestScore < score)
                     {
                         bestScore = true;
-                        game2Card.bestScore = score;
+                        game3Card.bestScore = score;
                     }
 
-                    if (game2Card.leastMoves == 0 || game2Card.leastMoves > moves)
+                    if (game3Card.leastMoves == 0 || game3Card.leastMoves > moves)
                     {
                         bestMoves = true;
-                        game2Card.leastMoves = moves;
+                        game3Card.leastMoves = moves;
                     }
 
-                    if (game2Card.bestTime == 0.0f || game2Card.bestTime > time)
+                    if (game3Card.bestTime == 0.0f || game3Card.bestTime > time)
                     {
-                        game2Card.bestTime = time;
+                        game3Card.bestTime = time;
                         bestTime = true;
                     }
                 }

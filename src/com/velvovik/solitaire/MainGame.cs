@@ -1269,7 +1269,7 @@ namespace com.velvovik.solitaire
 				// The easy starter deck is used while total wins are below starterEasyCount, or
 				// today's wins are below dailyEasyCount. Both counts default to 5 and 2 when
 				// missing from config.
-				if ((easyGameCount > (SolitaireStats.game1Card.gamesWon + SolitaireStats.game2Card.gamesWon)) || easyGameDaily > UserState.wonToday) 
+				if ((easyGameCount > (SolitaireStats.game1Card.gamesWon + SolitaireStats.game3Card.gamesWon)) || easyGameDaily > UserState.wonToday) 
 				{
 					if (gameData.startingDeck != string.Empty) 
 					{

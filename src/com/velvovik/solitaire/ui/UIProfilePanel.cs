@@ -112,11 +112,11 @@ namespace com.velvovik.solitaire.ui {
 		public void BindUI () {
 			this.coins.text = GameDictionary.instance.getKey ("TEXT_PROFILE_COINS") + " " + UserState.coins.ToString ("n0");
 			this.stars.text = GameDictionary.instance.getKey ("TEXT_PROFILE_STARS") + " " + UserState.stars.ToString ("n0");
-			// On a tie the game2Card score is shown, which is the same value.
-			if (SolitaireStats.game1Card.bestScore > SolitaireStats.game2Card.bestScore) {
+			// On a tie the game3Card score is shown, which is the same value.
+			if (SolitaireStats.game1Card.bestScore > SolitaireStats.game3Card.bestScore) {
 				this.topScore.text = SolitaireStats.game1Card.bestScore.ToString ();
 			} else {
-				this.topScore.text = SolitaireStats.game2Card.bestScore.ToString ();
+				this.topScore.text = SolitaireStats.game3Card.bestScore.ToString ();
 			}
 			// The box looks open and pulses only when coins cover the configured cost and
 			// ThemeLoader still has something to unlock; a missing boxCost counts as 0.

@@ -158,12 +158,12 @@ namespace com.velvovik.solitaire.ui
             this.leastMoves1.text = SolitaireStats.game1Card.leastMoves.ToString();
             this.bestTime1.text = Utils.convertFloatToTime(SolitaireStats.game1Card.bestTime);
             this.TotalTime1.text = Utils.convertFloatToTime(SolitaireStats.game1Card.totalTime);
-            this.gamesWon2.text = SolitaireStats.game2Card.gamesWon.ToString();
-            this.gamesPlayed2.text = SolitaireStats.game2Card.gamesPlayed.ToString();
-            this.bestScore2.text = SolitaireStats.game2Card.bestScore.ToString();
-            this.leastMoves2.text = SolitaireStats.game2Card.leastMoves.ToString();
-            this.bestTime2.text = Utils.convertFloatToTime(SolitaireStats.game2Card.bestTime);
-            this.TotalTime2.text = Utils.convertFloatToTime(SolitaireStats.game2Card.totalTime);
+            this.gamesWon2.text = SolitaireStats.game3Card.gamesWon.ToString();
+            this.gamesPlayed2.text = SolitaireStats.game3Card.gamesPlayed.ToString();
+            this.bestScore2.text = SolitaireStats.game3Card.bestScore.ToString();
+            this.leastMoves2.text = SolitaireStats.game3Card.leastMoves.ToString();
+            this.bestTime2.text = Utils.convertFloatToTime(SolitaireStats.game3Card.bestTime);
+            this.TotalTime2.text = Utils.convertFloatToTime(SolitaireStats.game3Card.totalTime);
             this.processAchievements();
             this.coins.text = UserState.coins.ToString();
             // Scroll back to the top of the achievement list each time the panel opens.
