@@ -390,10 +390,10 @@ public class SolitaireAdManager
 		}
 	}
 
-	public void onRewardedVideoReceivedRewardEvent(bool rewardedVideoData = true)
+	public void onRewardedVideoReceivedRewardEvent(bool rewarded = true)
 	{
-		Debug.Log ("onRewardedVideoReceivedRewardEvent: " + rewardedVideoData);
-		shouldReward = rewardedVideoData;
+		Debug.Log ("onRewardedVideoReceivedRewardEvent: " + rewarded);
+		shouldReward = rewarded;
 	}
 
 	public void onRewardedVideoClosedEvent()
